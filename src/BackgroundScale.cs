@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BackgroundScale : MonoBehaviour {
+
+	void Start () {
+	}
+}

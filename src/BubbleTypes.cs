@@ -1,0 +1,5 @@
+public enum BubbleTypes
+{
+    Idea,
+    Speech
+}

@@ -1,0 +1,11 @@
+public enum GameMenuTypes
+{
+	MAIN_MENU,
+	LEVEL_SELECT_MENU,
+	LEVEL_END_MENU,
+    LEVEL_LOADING,
+	LEVEL_HUD,
+    LEVEL_HELP,
+    CREDITS,
+	NONE
+}

@@ -1,0 +1,21 @@
+public enum GameStatuses
+{
+    None,
+    Start,
+    KillingStart,
+    Rescued,
+    Death,
+    FirstObject,
+    StarCollected,
+    OutOfScreen,
+    FoodFound,
+    HurryUp,
+};
+
+
+public enum ScoreTypes
+{
+    Snails,
+    Hours,
+    Stars
+}
