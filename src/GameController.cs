@@ -89,7 +89,7 @@ public class GameController : MonoBehaviour {
 			Debug.Log("Error, ObjectLimit not found");
 			return;
 		}
-		_snails = GetComponent<Snails>();
+		_snails = Scene._cam.GetComponent<Snails>();
 	}
 	
 	private void Start() {

@@ -10,6 +10,7 @@ public enum GameStatuses
     OutOfScreen,
     FoodFound,
     HurryUp,
+    Game,
 };
 
 

@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		internal static bool Running(MonoBehaviour mb)
 		{
-			return !mb._destroyed && mb._awoken && mb.enabled && mb.gameObject.activeInHierarchy;
+			return !mb._destroyed && !mb._dying && mb._awoken && mb.enabled && mb.gameObject.activeInHierarchy;
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
@@ -266,7 +266,11 @@ namespace UnityEngine
 			if (immediate)
 				DestroyNow(obj);
 			else if (!_destroyQueue.Contains(obj))
+			{
+				// A script that is to be destroyed gets no more messages.
+				obj._dying = true;
 				_destroyQueue.Add(obj);
+			}
 		}
 
 		private static void DestroyNow(Object obj)

@@ -141,7 +141,9 @@ namespace UnityEngine
 			foreach (GameObject _go in Engine._objects.Where(o => o.activeInHierarchy && o.renderer != null && o.renderer.enabled))
 			{
 				Vector3 _p = _cam != null ? _cam.WorldToScreenPoint(_go.transform.position) : _go.transform.position;
-				_lines.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "object {0} {1:F0} {2:F0} alpha {3:0.##}", _go.name, _p.x, Screen.height - _p.y, _go.renderer.material.color.a));
+				TextMesh _text = _go.GetComponent<TextMesh>();
+				_lines.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "object {0} {1:F0} {2:F0} alpha {3:0.##}{4}", _go.name, _p.x, Screen.height - _p.y, _go.renderer.material.color.a,
+					_text != null ? " \"" + _text.text.Replace("\n", " ") + "\"" : ""));
 			}
 			Gizmos._lines.Clear();
 			foreach (MonoBehaviour _mb in Engine._behaviours.ToArray())

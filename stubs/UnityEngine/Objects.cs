@@ -30,6 +30,7 @@ namespace UnityEngine
 	{
 		private string _name = "";
 		internal bool _destroyed;
+		internal bool _dying;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
