@@ -164,7 +164,7 @@ namespace UnityEngine
 		{
 			bool _received = false;
 			foreach (Component _c in _components.ToArray())
-				if (_c is MonoBehaviour && !_c._destroyed)
+				if (_c is MonoBehaviour && Engine.Running((MonoBehaviour)_c))
 					_received |= Engine.Call((MonoBehaviour)_c, methodName, value, true);
 			if (!_received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
