@@ -87,8 +87,8 @@ public static class Scenes
 		_skull.SetActive(false);
 
 		int _feature = (_level - 1) % 8;
-		Body(Sprite("Draggable 1", 150, 700, 100, 40), true);
-		Body(Sprite("Draggable 2", 150, 700, 120, 30), true);
+		Body(Sprite("Draggable1", 150, 700, 100, 40), true);
+		Body(Sprite("Draggable2", 150, 700, 120, 30), true);
 		if (_feature == 3)
 		{
 			GameObject _bomb = Body(Sprite("DraggableBomb", 150, 700, 50, 50, null, true), true);
@@ -111,7 +111,7 @@ public static class Scenes
 			_cloud.AddComponent<StormCloud>();
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject _drop = Body(Sprite("DeadlyObject Drop " + i, 60 + 40 * i, 600, 10, 20, _cloud.transform), false);
+				GameObject _drop = Body(Sprite("DeadlyObjectDrop" + i, 60 + 40 * i, 600, 10, 20, _cloud.transform), false);
 				_drop.AddComponent<ConstantForce>().force = new Vector3(0, -5000, 0);
 			}
 		}
@@ -138,7 +138,7 @@ public static class Scenes
 			GameObject _center = Make("Center", 700, 250, _food.transform);
 			for (int i = 0; i < 2; i++)
 			{
-				FoodSmell _smell = Sprite("Smell " + i, 700, 250, 200, 50, _center.transform).AddComponent<FoodSmell>();
+				FoodSmell _smell = Sprite("Smell" + i, 700, 250, 200, 50, _center.transform).AddComponent<FoodSmell>();
 				_smell._direction = i == 0 ? -1 : 1;
 				_smell.transform.localScale = new Vector3(i == 0 ? -3 : 3, 1, 1);
 			}
@@ -172,12 +172,13 @@ public static class Scenes
 	// (CFX_AutoDestructShuriken); its sparks keep their particles flat (Particles2D).
 	private static void Explosion(GameObject _explosion)
 	{
-		_explosion.AddComponent<ParticleSystem>().duration = 0.5f;
+		_explosion.AddComponent<MeshRenderer>().size = new Vector3(100, 100, 0);
+		_explosion.AddComponent<ParticleSystem>().duration = 1;
 		_explosion.AddComponent<CFX_ShurikenThreadFix>();
 		_explosion.AddComponent<CFX_AutoDestructShuriken>().OnlyDeactivate = true;
 		GameObject _sparks = new GameObject("Sparks");
 		_sparks.transform.parent = _explosion.transform;
-		_sparks.AddComponent<ParticleSystem>().duration = 0.5f;
+		_sparks.AddComponent<ParticleSystem>().duration = 1;
 		_sparks.AddComponent<Particles2D>();
 	}
 }

@@ -34,7 +34,7 @@ public class DraggableObjects : MonoBehaviour {
 	private static int _numActive = 0;
 	private static bool _dragging = false;
 	
-	// the next mouse release is ignored
+	// the mouse is ignored until the click that closed the help is over
 	private static bool _waitForActivate = false;
 	
 	private void Start() {
@@ -60,9 +60,9 @@ public class DraggableObjects : MonoBehaviour {
 		if (_owner != this || _objects == null || _current >= _objects.Length)
 			return;
 		
-		// the release that closed the help
-		if (_waitForActivate && Input.GetMouseButtonUp(0)) {
-			_waitForActivate = false;
+		// the click that closed the help: wait until its button is up
+		if (_waitForActivate) {
+			_waitForActivate = Input.GetMouseButton(0);
 			return;
 		}
 		

@@ -39,13 +39,13 @@ public class SoundManager : MonoBehaviour
 	{
 		string id = _id;
 
-		// On a clash a counter is appended; it is shared by all ids and only grows. The first
-		// repeat of id5 is stored as id51, and the next repeat of any id gets 2. The Sound still
-		// loads the original id's clip, and callers must use the returned key.
-		if(_sounds.ContainsKey(_id))
+		// On a clash a counter is appended; it is shared by all ids and only grows, past keys already
+		// taken. The first repeat of id5 is stored as id51, and the next repeat of any id gets 2. The
+		// Sound still loads the original id's clip, and callers must use the returned key.
+		while(_sounds.ContainsKey(id))
 		{
 			_repeatID ++;
-			id += _repeatID.ToString();
+			id = _id + _repeatID.ToString();
 		}
 
 		Sound s = new Sound(_id, _volume * _globalVolume, _looping);

@@ -105,13 +105,15 @@ public static class Game
 
 		public string Proxy { get; private set; }
 
-		public Server()
+		// config: another config file for the server to serve instead of its config.txt.
+		public Server(string config = null)
 		{
-			_process = Process.Start(Start("Server.dll", new string[0]));
-			string _first = _process.StandardOutput.ReadLine();
-			Proxy = "http://" + _first.Substring(_first.LastIndexOf(' ') + 1);
-			_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+			_process = Process.Start(Start("Server.dll", config == null ? new string[0] : new[] { "0", config }));
+			// all lines asynchronously (a synchronous first read would make BeginOutputReadLine throw)
+			System.Threading.Tasks.TaskCompletionSource<string> _first = new System.Threading.Tasks.TaskCompletionSource<string>();
+			_process.OutputDataReceived += (s, e) => { if (e.Data != null && !_first.TrySetResult(e.Data)) lock (_lines) _lines.Add(e.Data); };
 			_process.BeginOutputReadLine();
+			Proxy = "http://" + _first.Task.Result.Substring(_first.Task.Result.LastIndexOf(' ') + 1);
 		}
 
 		public string[] Lines

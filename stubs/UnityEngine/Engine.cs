@@ -143,6 +143,7 @@ namespace UnityEngine
 		{
 			try
 			{
+				c._frame = Time.frameCount;
 				c._done = !c._routine.MoveNext();
 				c._waitFor = c._done ? null : c._routine.Current;
 				if (c._waitFor is WaitForSeconds)
@@ -172,7 +173,7 @@ namespace UnityEngine
 			{
 				if (_c._done || _c._owner._destroyed || !_c._owner.gameObject.activeInHierarchy)
 					_c._done = true;
-				else if (Ready(_c._waitFor))
+				else if (_c._frame < Time.frameCount && Ready(_c._waitFor))
 					Step(_c);
 			}
 			_coroutines.RemoveAll(c => c._done);
@@ -406,8 +407,11 @@ namespace UnityEngine
 		public static float time { get { return _time; } }
 		public static float realtimeSinceStartup { get { return _realtime; } }
 
+		internal static int frameCount;
+
 		internal static void Advance()
 		{
+			frameCount++;
 			_realtime += _frameStep;
 			_time += _frameStep * timeScale;
 		}

@@ -132,7 +132,8 @@ namespace UnityEngine
 		}
 
 		// The last frame's GUI draws, each active object with an enabled renderer where the main
-		// camera shows it, the editor gizmos and the sounds playing.
+		// camera shows it (and by how many degrees it is turned), the editor gizmos and the sounds
+		// playing.
 		public static List<string> ListScreen()
 		{
 			List<string> _lines = new List<string> { "screen " + Screen.width + "x" + Screen.height };
@@ -142,8 +143,9 @@ namespace UnityEngine
 			{
 				Vector3 _p = _cam != null ? _cam.WorldToScreenPoint(_go.transform.position) : _go.transform.position;
 				TextMesh _text = _go.GetComponent<TextMesh>();
-				_lines.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "object {0} {1:F0} {2:F0} alpha {3:0.##}{4}", _go.name, _p.x, Screen.height - _p.y, _go.renderer.material.color.a,
-					_text != null ? " \"" + _text.text.Replace("\n", " ") + "\"" : ""));
+				double _turn = 2 * Math.Acos(Math.Min(1, Math.Abs(_go.transform.rotation.w))) * Mathf.Rad2Deg;
+				_lines.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "object {0} {1:F0} {2:F0} alpha {3:0.##}{4}{5}", _go.name, _p.x, Screen.height - _p.y, _go.renderer.material.color.a,
+					_turn >= 0.5 ? " turned " + Math.Round(_turn) : "", _text != null ? " \"" + _text.text.Replace("\n", " ") + "\"" : ""));
 			}
 			Gizmos._lines.Clear();
 			foreach (MonoBehaviour _mb in Engine._behaviours.ToArray())

@@ -244,6 +244,7 @@ namespace UnityEngine
 		internal IEnumerator _routine;
 		internal MonoBehaviour _owner;
 		internal object _waitFor;
+		internal int _frame;
 		internal bool _done;
 	}
 

@@ -1,0 +1,90 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The snail's bubbles, the sounds, the screen resize and the effect and demo helpers of level 8.
+public class EffectTests
+{
+	private const string ToLevel8 = Game.ToLevelSelect + "click 422 368\nwait 0.1\n";
+
+	[Fact]
+	public void TheFirstObjectLineShowsInAnIdeaBubbleWithItsSoundWhichTheNextMenuStops()
+	{
+		// level 1 has no timed lines (they start 5 s in)
+		string _out = Game.Run(Game.ToLevel1 + "wait 7\n" + Game.PlaceFirst + "\nscreen\n" + Game.HudHelp + "\nscreen\n");
+		Assert.DoesNotContain("show BubbleTimed", _out);
+		Assert.Contains("ShowBubble - What is that thing?", Game.After(_out, Game.PlaceFirst));
+		string _bubble = Game.After(_out, "screen");
+		Assert.Matches("object IdeaBubble\\(Clone\\) .*\nobject Text .* \"What is that thing\\?\"", _bubble);
+		Assert.Contains("sound sounds/bubble", _bubble);
+		Assert.DoesNotContain("\nsound ", Game.After(_out, "screen", 2));
+	}
+
+	[Fact]
+	public void TheLevelsTimedLineShowsInASpeechBubbleFiveSecondsIn()
+	{
+		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 4.5\nscreen\nwait 1\nscreen\n", Game.Progress(1));
+		Assert.DoesNotContain("BubbleTimed", Game.After(_out, "wait 4.5"));
+		Assert.Contains("show BubbleTimed - Help me get home.", Game.After(_out, "wait 1"));
+		Assert.DoesNotContain("Bubble(Clone)", Game.After(_out, "screen"));
+		Assert.Matches("object SpeechBubble\\(Clone\\) .*\nobject Text .* \"Help me get home.\"", Game.After(_out, "screen", 2));
+	}
+
+	// x y w h of the first draw of the texture
+	private static int[] Rect(string listing, string texture)
+	{
+		Match _m = Regex.Match(listing, "^gui " + Regex.Escape(texture) + " (\\d+) (\\d+) (\\d+) (\\d+) ", RegexOptions.Multiline);
+		Assert.True(_m.Success, texture + " is not drawn");
+		return Enumerable.Range(1, 4).Select(i => int.Parse(_m.Groups[i].Value)).ToArray();
+	}
+
+	[Fact]
+	public void ResizeLaysOutTheMenusAgainForTheNewScreen()
+	{
+		string _out = Game.Run("wait 31\nscreen\nresize 2048 1536\nscreen\nclick 1048 822\nwait 12\nscreen\n");
+		Assert.Contains("Screen resize - 2048x1536", Game.After(_out, "resize 2048 1536"));
+		foreach (string _t in new[] { "bg", "title", "play", "more-games" })
+		{
+			int[] _before = Rect(Game.After(_out, "screen"), "sprites/main_menu/" + _t), _after = Rect(Game.After(_out, "screen", 2), "sprites/main_menu/" + _t);
+			for (int i = 0; i < 4; i++)
+				Assert.InRange(_after[i], 2 * _before[i] - 1, 2 * _before[i] + 1);
+		}
+		// the doubled Play button was clicked
+		string _select = Game.After(_out, "screen", 3);
+		Assert.Equal(new[] { 0, 0, 2048, 1536 }, Rect(_select, "sprites/level_selection/level-selection-bg"));
+		Assert.Equal(new[] { 1742, 1395, 281, 121 }, Rect(_select, "sprites/level_selection/menu"));
+	}
+
+	[Fact]
+	public void DustGoesWithItsCloudTheObjectLimitShowsItsAxesTheSpinnerAndWindmillTurnAndTheReloaderReloadsTheLevel()
+	{
+		string _out = Game.Run(ToLevel8 + "screen\nsend Spinner SpinLeft\nwait 0.5\nsend Spinner StopSpinning\nscreen\nwait 0.5\n" + Game.PlaceFirst
+			+ "\nscreen\nsend Reloader Reload\nwait 0.1\nscreen\n", Game.Progress(7));
+		string _start = Game.After(_out, "screen");
+		Assert.Contains("object Dust 400 668 ", _start);
+		Assert.Contains("object Spinner 950 268 alpha 1\n", _start);
+		Assert.Matches("object Windmill 950 168 alpha 1 turned \\d+", _start);
+		string _spun = Regex.Match(Game.After(_out, "screen", 2), "object Spinner 950 268 alpha 1 turned (\\d+)").Groups[1].Value;
+		Assert.InRange(int.Parse(_spun), 100, 130);
+		Assert.Contains("object Spinner 950 268 alpha 1 turned " + _spun + "\n", Game.After(_out, "screen", 3));
+		foreach (string _g in new[] { "(512.0, 620.0, 0.0) RGBA(0.000, 1.000, 0.000", "(512.0, 619.0, 0.0) RGBA(0.000, 0.500, 0.000", "(512.0, 618.0, 2.0) RGBA(0.000, 0.000, 1.000",
+			"(512.0, 618.0, 1.0) RGBA(0.000, 0.000, 0.500", "(514.0, 618.0, 0.0) RGBA(1.000, 0.000, 0.000", "(513.0, 618.0, 0.0) RGBA(0.500, 0.000, 0.000" })
+			Assert.Contains("gizmo (512.0, 618.0, 0.0) " + _g, _start);
+		string _placed = Game.After(_out, "screen", 3);
+		Assert.DoesNotContain("object Dust ", _placed);
+		Assert.Contains("object Draggable1 300 400 ", _placed);
+		string _reloaded = Game.After(_out, "screen", 4);
+		Assert.Contains("object Dust 400 668 ", _reloaded);
+		Assert.Contains("object Draggable1 150 68 ", _reloaded);
+	}
+
+	[Fact]
+	public void TheRockSoundsWhenHitFastAlsoAfterTheLevelIsReloaded()
+	{
+		string _out = Game.Run(ToLevel8 + "hit Rock Snail 3\nscreen\nhit Rock Snail 5\nscreen\nsend Reloader Reload\nwait 1\nhit Rock Snail 5\nscreen\n", Game.Progress(7));
+		Assert.DoesNotContain("sound sounds/deadly_object", Game.After(_out, "screen"));
+		Assert.Contains("sound sounds/deadly_object", Game.After(_out, "screen", 2));
+		Assert.DoesNotContain("Exception", _out);
+		Assert.Contains("sound sounds/deadly_object", Game.After(_out, "screen", 3));
+	}
+}

@@ -1,0 +1,116 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The level parts of Scenes.cs: level n has part (n-1)%8; Game.Progress(n-1) opens level n.
+public class LevelPartTests
+{
+	private const string PlaceBoth = Game.PlaceFirst + "\n" + Game.PlaceSecond + "\n";
+
+	// The level's button in the level select, then a frame for its scene.
+	private static string ToLevel(int level)
+	{
+		return Game.ToLevelSelect + "click " + (341 + 81 * ((level - 1) % 6)) + " " + new[] { 198, 368, 478, 643 }[(level - 1) / 6] + "\nwait 0.1\n";
+	}
+
+	private static int X(string output, int screen, string name)
+	{
+		return Shown.Object(Game.After(output, "screen", screen), name)[0];
+	}
+
+	[Fact]
+	public void TheStarIsTakenOnceBySnailNotByAStoneWithItsSoundAndLineAndCountsForTheStarsStar()
+	{
+		string _out = Game.Run(Game.ToLevel1 + "touch Star DeadlyStone\nscreen\ntouch Star Snail\nscreen\ntouch Star Snail\n" + PlaceBoth + "wait 25\nscreen\n");
+		Assert.Contains("object Star 700 318 alpha 1", Game.After(_out, "screen"));
+		Assert.DoesNotContain("sound sounds/star", Game.After(_out, "screen"));
+		string _taken = Game.After(_out, "screen", 2);
+		Assert.Contains("object Star 700 318 alpha 0", _taken);
+		Assert.Contains("sound sounds/star", _taken);
+		string _line = Regex.Match(Game.After(_out, "touch Star Snail"), "ShowBubble - (.+)").Groups[1].Value;
+		Assert.Contains(_line, new[] { "A star, yay!", "Shiny!" });
+		Assert.Matches("object Text .*\"" + Regex.Escape(_line) + "\"", _taken);
+		// a second count would not match the level's one star
+		Assert.Equal("580 334 0 0", Shown.Gui(Game.After(_out, "screen", 3), "sprites/end_dialog/star-star"));
+	}
+
+	[Fact]
+	public void APlacedBombHitHardEnoughExplodesAfterItsDelayFadingOutAndStopsColliding()
+	{
+		string _out = Game.Run(ToLevel(4) + PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
+			+ "hit DraggableBomb DeadlyStone 1\nwait 5.4\nscreen\nwait 0.2\nscreen\nwait 0.5\nscreen\nwait 1\nscreen\nhit DraggableBomb DeadlyStone 1\n", Game.Progress(3));
+		// the explosion that the bomb loaded while hidden shows with it, never played
+		Assert.Contains("object DraggableBomb 150 68 alpha 1", Game.After(_out, "screen"));
+		Assert.Contains("object Explosion 0 ", Game.After(_out, "screen"));
+		string _soft = Game.After(_out, "screen", 2);
+		Assert.Contains("object DraggableBomb 450 300 alpha 1", _soft);
+		Assert.DoesNotContain("sound sounds/explosion", _soft);
+		string _waiting = Game.After(_out, "screen", 3);
+		Assert.Contains("object DraggableBomb 450 300 alpha 1", _waiting);
+		Assert.DoesNotContain("sound sounds/explosion", _waiting);
+		// one not alive is put away; the one of the hit shows (its helpers play it a frame later)
+		Assert.DoesNotContain("object Explosion 0", _soft);
+		Assert.Contains("object Explosion 1 450 300 ", _waiting);
+		string _burst = Game.After(_out, "screen", 4);
+		Assert.Matches("object DraggableBomb 450 300 alpha 0\\.[89]", _burst);
+		Assert.Contains("sound sounds/explosion", _burst);
+		Assert.Matches("object DraggableBomb 450 300 alpha 0\\.[345]", Game.After(_out, "screen", 5));
+		Assert.Contains("object DraggableBomb 450 300 alpha 0\n", Game.After(_out, "screen", 6));
+		Assert.Contains("? no enabled collider on DraggableBomb", Game.After(_out, "hit DraggableBomb DeadlyStone 1", 2));
+	}
+
+	[Fact]
+	public void TheSiphonBottleTouchedOnItsHeadHissesThenPushesItselfAfterAboutThreeSeconds()
+	{
+		string _out = Game.Run(ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 2.8\nscreen\nwait 1\nscreen\nwait 5\nscreen\n", Game.Progress(4));
+		Assert.Equal(800, X(_out, 1, "SiphonBottle"));
+		Assert.Contains("sound sounds/siphon", Game.After(_out, "screen", 2));
+		Assert.Equal(800, X(_out, 3, "SiphonBottle"));
+		Assert.InRange(X(_out, 4, "SiphonBottle"), 700, 799);
+		Assert.True(X(_out, 5, "SiphonBottle") < X(_out, 4, "SiphonBottle") - 100);
+	}
+
+	[Fact]
+	public void ThePlatformGoesAHundredPixelsEachWayAndTurnsBackWhenHit()
+	{
+		string _out = Game.Run(ToLevel(6) + "wait 0.9\nscreen\nwait 1.5\nscreen\nhit Platform Snail 1\nwait 0.3\nscreen\n", Game.Progress(5));
+		// 50 pixels a second: to the right from 512, back from 612, then right again after the hit
+		Assert.InRange(X(_out, 1, "Platform"), 560, 566);
+		Assert.InRange(X(_out, 2, "Platform"), 583, 589);
+		Assert.InRange(X(_out, 3, "Platform") - X(_out, 2, "Platform"), 13, 17);
+	}
+
+	[Fact]
+	public void HitFoodSpreadsItsSmellAndPullsTheSnailWhoSaysSo()
+	{
+		string _out = Game.Run(ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 1\nscreen\nwait 3\nscreen\n", Game.Progress(6));
+		Assert.Equal(512, X(_out, 1, "Snail"));
+		Assert.Equal(700, X(_out, 1, "Smell0"));
+		Assert.Equal(700, X(_out, 1, "Smell1"));
+		Assert.Contains("ShowBubble - Mmm, I smell food.", _out);
+		string _smelling = Game.After(_out, "screen", 2);
+		Assert.True(X(_out, 2, "Smell0") < 700 && X(_out, 2, "Smell1") > 700);
+		Assert.Contains("\"Mmm, I smell food.\"", _smelling);
+		Assert.InRange(X(_out, 2, "Snail"), 513, 560);
+		Assert.InRange(X(_out, 3, "Snail"), 600, 690);
+	}
+
+	[Fact]
+	public void TheStormCloudRainsOnceAllIsPlacedAndResetsTheLevelWhenItLeavesTheScreen()
+	{
+		// the level's stones end it before the cloud (30 px/s after 4 s) could cross 1024 px, so it is moved near the edge
+		string _out = Game.Run(ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 7\nscreen\n"
+			+ "move StormCloud 1112 118\nwait 0.1\nscreen\nwait 1\nscreen\n", Game.Progress(2));
+		Assert.DoesNotContain("object DeadlyObject Drop", Game.After(_out, "screen"));
+		Assert.Contains("object DeadlyObjectDrop0 60 ", Game.After(_out, "screen", 2));
+		Assert.DoesNotContain("Drop 0(Clone)", Game.After(_out, "screen", 2));
+		string _raining = Game.After(_out, "screen", 3);
+		Assert.InRange(X(_out, 3, "StormCloud"), 150, 250);
+		Assert.Contains("object DeadlyObjectDrop2(Clone) ", _raining);
+		Assert.DoesNotContain("Reset Storm Cloud", Game.After(_out, "wait 0.1", 3));
+		Assert.Contains("Reset Storm Cloud", Game.After(_out, "wait 1", 2));
+		string _reset = Game.After(_out, "screen", 5);
+		Assert.Contains("object StormCloud 100 118 ", _reset);
+		Assert.Contains("object Draggable1 150 68 ", _reset);
+		Assert.DoesNotContain("object DeadlyObject Drop", _reset);
+	}
+}
