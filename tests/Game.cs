@@ -27,6 +27,7 @@ public static class Game
 	public const string EndNext = "click 602 482";
 	public const string PlaceFirst = "drag 150 68 300 400";
 	public const string PlaceSecond = "drag 150 68 600 400";
+	public const string PlaceBoth = PlaceFirst + "\n" + PlaceSecond + "\n";
 
 	// The main menu once the trailer has given up on the missing server, then the level select
 	// (its buttons wait 12 seconds after a menu change).

@@ -4,7 +4,6 @@ using Xunit;
 // The level parts of Scenes.cs: level n has part (n-1)%8; Game.Progress(n-1) opens level n.
 public class LevelPartTests
 {
-	private const string PlaceBoth = Game.PlaceFirst + "\n" + Game.PlaceSecond + "\n";
 
 	// The level's button in the level select, then a frame for its scene.
 	private static string ToLevel(int level)
@@ -20,7 +19,7 @@ public class LevelPartTests
 	[Fact]
 	public void TheStarIsTakenOnceBySnailNotByAStoneWithItsSoundAndLineAndCountsForTheStarsStar()
 	{
-		string _out = Game.Run(Game.ToLevel1 + "touch Star DeadlyStone\nscreen\ntouch Star Snail\nscreen\ntouch Star Snail\n" + PlaceBoth + "wait 25\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + "touch Star DeadlyStone\nscreen\ntouch Star Snail\nscreen\ntouch Star Snail\n" + Game.PlaceBoth + "wait 25\nscreen\n");
 		Assert.Contains("object Star 700 318 alpha 1", Game.After(_out, "screen"));
 		Assert.DoesNotContain("sound sounds/star", Game.After(_out, "screen"));
 		string _taken = Game.After(_out, "screen", 2);
@@ -36,7 +35,7 @@ public class LevelPartTests
 	[Fact]
 	public void APlacedBombHitHardEnoughExplodesAfterItsDelayFadingOutAndStopsColliding()
 	{
-		string _out = Game.Run(ToLevel(4) + PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
+		string _out = Game.Run(ToLevel(4) + Game.PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
 			+ "hit DraggableBomb DeadlyStone 1\nwait 5.4\nscreen\nwait 0.2\nscreen\nwait 0.5\nscreen\nwait 1\nscreen\nhit DraggableBomb DeadlyStone 1\n", Game.Progress(3));
 		// the explosion that the bomb loaded while hidden shows with it, never played
 		Assert.Contains("object DraggableBomb 150 68 alpha 1", Game.After(_out, "screen"));

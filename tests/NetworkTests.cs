@@ -9,7 +9,7 @@ using Xunit;
 public class NetworkTests
 {
 	private const string Trailer = "gui http://config.example/img/trailer.png 0 0 1024 768 ", BigAd = "gui http://config.example/img/ads_normal.png ",
-		SmallAd = "gui http://config.example/img/ads_min.png ", PlaceBoth = Game.PlaceFirst + "\n" + Game.PlaceSecond + "\n";
+		SmallAd = "gui http://config.example/img/ads_min.png ";
 
 	// With the server the trailer shows for 100 s before the main menu.
 	private const string ToLevel1 = "wait 101\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\n";
@@ -62,7 +62,7 @@ public class NetworkTests
 	{
 		using (Game.Server _server = new Game.Server())
 		{
-			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\nscreen\n" + PlaceBoth + "wait 25\nscreen\n",
+			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 25\nscreen\n",
 				proxy: _server.Proxy, args: new[] { "1024x768", "http://blocked-portal.example/game" });
 			Assert.Contains("Ad was blocked by host http://blocked-portal.example", _out);
 			Assert.DoesNotContain("trailer.png", _out);
@@ -78,7 +78,7 @@ public class NetworkTests
 	{
 		using (Game.Server _server = new Game.Server())
 		{
-			string _out = Game.Run(ToLevel1 + "wait 2\nscreen\nclick 477 705\n" + Game.HudRestart + "\nwait 1\ntouch Star Snail\n" + PlaceBoth + "wait 25\nscreen\nclick 512 580\nquit\n",
+			string _out = Game.Run(ToLevel1 + "wait 2\nscreen\nclick 477 705\n" + Game.HudRestart + "\nwait 1\ntouch Star Snail\n" + Game.PlaceBoth + "wait 25\nscreen\nclick 512 580\nquit\n",
 				proxy: _server.Proxy);
 			return Tuple.Create(_out, _server.Lines);
 		}
@@ -118,7 +118,7 @@ public class NetworkTests
 	[Fact]
 	public void WithoutTheServerTheRecordsStayQueuedAndTheBuiltInHostListBlocksAds()
 	{
-		string _out = Game.Run(Game.ToLevel1 + PlaceBoth + "wait 25\n", args: new[] { "1024x768", "http://arcade-portal.example/play" });
+		string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "wait 25\n", args: new[] { "1024x768", "http://arcade-portal.example/play" });
 		Assert.Contains("Error, cannot download NetwConfig!", _out);
 		Assert.Contains("Ad was blocked by host http://arcade-portal.example", _out);
 		Assert.DoesNotContain("Error, invalid trailer URLs!", _out);
