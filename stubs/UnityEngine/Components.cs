@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1;
-		public float drag;
 		public float angularDrag = 0.05f;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
@@ -80,7 +79,6 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public Collider thisCollider { get; internal set; }
 		public Collider otherCollider { get; internal set; }
@@ -233,13 +231,12 @@ namespace UnityEngine
 		public float duration = 5;
 		public float playbackSpeed = 1;
 		public bool enableEmission = true;
-		public bool loop;
 
 		public bool isPlaying
 		{
 			get
 			{
-				if (_playing && !loop && (Time.time - _startTime) * playbackSpeed >= duration)
+				if (_playing && (Time.time - _startTime) * playbackSpeed >= duration)
 					_playing = false;
 				return _playing;
 			}

@@ -13,8 +13,6 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		public const float FrameTime = Time._frameStep;
-
 		// A scene is code that creates its objects; Application.LoadLevel(i) runs the i-th.
 		public static void AddScene(Action build) { Engine._scenes.Add(build); }
 
@@ -47,7 +45,7 @@ namespace UnityEngine
 
 		public static void Wait(float seconds)
 		{
-			for (int i = 0; i < Math.Round(seconds / FrameTime); i++)
+			for (int i = 0; i < Math.Round(seconds / Time._frameStep); i++)
 				Frame();
 		}
 
@@ -90,8 +88,7 @@ namespace UnityEngine
 			Vector3 _normal = (_a.transform.position - _b.transform.position).normalized;
 			if (_rb != null)
 				_rb.velocity = _normal * speed;
-			Vector3 _point = (_a.transform.position + _b.transform.position) * 0.5f;
-			Collision _toA = Contact(_ca, _cb, _rb, _point, _normal), _toB = Contact(_cb, _ca, _ra, _point, -_normal);
+			Collision _toA = Contact(_ca, _cb, _rb, _normal), _toB = Contact(_cb, _ca, _ra, -_normal);
 			GameObject _ta = _ra != null ? _ra.gameObject : _a, _tb = _rb != null ? _rb.gameObject : _b;
 			Engine.Send(_ta, "OnCollisionEnter", _toA);
 			Engine.Send(_tb, "OnCollisionEnter", _toB);
@@ -100,14 +97,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static Collision Contact(Collider self, Collider other, Rigidbody otherBody, Vector3 point, Vector3 normal)
+		private static Collision Contact(Collider self, Collider other, Rigidbody otherBody, Vector3 normal)
 		{
 			return new Collision
 			{
 				gameObject = otherBody != null ? otherBody.gameObject : other.gameObject,
 				rigidbody = otherBody,
 				collider = other,
-				contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
+				contacts = new[] { new ContactPoint { normal = normal, thisCollider = self, otherCollider = other } }
 			};
 		}
 

@@ -45,8 +45,6 @@ namespace UnityEngine
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 
@@ -200,7 +198,6 @@ namespace UnityEngine
 		public Collider collider { get { return _gameObject.collider; } }
 		public ParticleSystem particleSystem { get { return _gameObject.particleSystem; } }
 
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return _gameObject.GetComponentsInChildren<T>(); }
@@ -307,7 +304,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public int childCount { get { return _children.Count; } }
 		public int GetChildCount() { return _children.Count; }
 
 		public Transform Find(string name) { return _children.FirstOrDefault(c => c.name == name); }

@@ -12,7 +12,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Space = 32, R = 114, Escape = 27 }
+	public enum KeyCode { None = 0, R = 114 }
 
 	public enum SystemLanguage
 	{
