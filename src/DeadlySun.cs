@@ -3,7 +3,7 @@ using UnityEngine;
 /*
  * The level's hazard in the place of the falling stones, with the phases of
  * InstantiateDeadlyObjects. Once started it flies at an even speed over the snail's position,
- * reached at half of _duration, and goes on past it unless something it touches stops it.
+ * reached at half of _duration, and goes on past it.
  */
 public class DeadlySun : MonoBehaviour {
 	
@@ -14,7 +14,6 @@ public class DeadlySun : MonoBehaviour {
 	
 	private bool _start;
 	private float _startTime;
-	private bool _blocked;
 	private bool _continueInGame;
 	private bool _killingInLastPart;
 	
@@ -41,8 +40,7 @@ public class DeadlySun : MonoBehaviour {
 		
 		if (_startTime <= _duration) {
 			_startTime += FPS.deltaTime * 0.1f;
-			if (!_blocked)
-				transform.position = _initPos + (_snailPos - _initPos) * (2.0f * _startTime / _duration);
+			transform.position = _initPos + (_snailPos - _initPos) * (2.0f * _startTime / _duration);
 		}
 		else { // moving ended, allow to Update GameMenu
 			_continueInGame = true;
@@ -66,12 +64,6 @@ public class DeadlySun : MonoBehaviour {
 		_start = true;
 	}
 	
-	// a placed object (or the snail) stops it
-	private void OnCollisionEnter(Collision _c) {
-		if (_start)
-			_blocked = true;
-	}
-	
 	// start in case we do not want to wait until all objects are placed
 	public void Activate() {
 		if (_start)
@@ -83,7 +75,6 @@ public class DeadlySun : MonoBehaviour {
 		transform.position = _initPos;
 		_start = false;
 		_startTime = 0;
-		_blocked = false;
 		_continueInGame = false;
 		_killingInLastPart = false;
 	}
