@@ -5,8 +5,6 @@ using Xunit;
 // The snail's bubbles, the sounds, the screen resize and the effect and demo helpers of level 8.
 public class EffectTests
 {
-	private const string ToLevel8 = Game.ToLevelSelect + "click 422 368\nwait 0.1\n";
-
 	[Fact]
 	public void TheFirstObjectLineShowsInAnIdeaBubbleWithItsSoundWhichTheNextMenuStops()
 	{
@@ -58,7 +56,7 @@ public class EffectTests
 	[Fact]
 	public void DustGoesWithItsCloudTheObjectLimitShowsItsAxesTheSpinnerAndWindmillTurnAndTheReloaderReloadsTheLevel()
 	{
-		string _out = Game.Run(ToLevel8 + "screen\nsend Spinner SpinLeft\nwait 0.5\nsend Spinner StopSpinning\nscreen\nwait 0.5\n" + Game.PlaceFirst
+		string _out = Game.Run(Game.ToLevel(8) + "screen\nsend Spinner SpinLeft\nwait 0.5\nsend Spinner StopSpinning\nscreen\nwait 0.5\n" + Game.PlaceFirst
 			+ "\nscreen\nsend Reloader Reload\nwait 0.1\nscreen\n", Game.Progress(7));
 		string _start = Game.After(_out, "screen");
 		Assert.Contains("object Dust 400 668 ", _start);
@@ -81,7 +79,7 @@ public class EffectTests
 	[Fact]
 	public void TheRockSoundsWhenHitFastAlsoAfterTheLevelIsReloaded()
 	{
-		string _out = Game.Run(ToLevel8 + "hit Rock Snail 3\nscreen\nhit Rock Snail 5\nscreen\nsend Reloader Reload\nwait 1\nhit Rock Snail 5\nscreen\n", Game.Progress(7));
+		string _out = Game.Run(Game.ToLevel(8) + "hit Rock Snail 3\nscreen\nhit Rock Snail 5\nscreen\nsend Reloader Reload\nwait 1\nhit Rock Snail 5\nscreen\n", Game.Progress(7));
 		Assert.DoesNotContain("sound sounds/deadly_object", Game.After(_out, "screen"));
 		Assert.Contains("sound sounds/deadly_object", Game.After(_out, "screen", 2));
 		Assert.DoesNotContain("Exception", _out);

@@ -34,6 +34,12 @@ public static class Game
 	public const string ToLevelSelect = "wait 31\n" + Play + "\nwait 12\n";
 	public const string ToLevel1 = ToLevelSelect + Level1 + "\nwait 1\n";
 
+	// The level's button in the level select, then a frame for its scene.
+	public static string ToLevel(int level)
+	{
+		return ToLevelSelect + "click " + (341 + 81 * ((level - 1) % 6)) + " " + new[] { 198, 368, 478, 643 }[(level - 1) / 6] + "\nwait 0.1\n";
+	}
+
 	// Saved progress: the levels before the given one completed with the given stars.
 	public static string Progress(int completed, int stars = 1)
 	{

@@ -5,12 +5,6 @@ using Xunit;
 public class LevelPartTests
 {
 
-	// The level's button in the level select, then a frame for its scene.
-	private static string ToLevel(int level)
-	{
-		return Game.ToLevelSelect + "click " + (341 + 81 * ((level - 1) % 6)) + " " + new[] { 198, 368, 478, 643 }[(level - 1) / 6] + "\nwait 0.1\n";
-	}
-
 	private static int X(string output, int screen, string name)
 	{
 		return Shown.Object(Game.After(output, "screen", screen), name)[0];
@@ -35,7 +29,7 @@ public class LevelPartTests
 	[Fact]
 	public void APlacedBombHitHardEnoughExplodesAfterItsDelayFadingOutAndStopsColliding()
 	{
-		string _out = Game.Run(ToLevel(4) + Game.PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
+		string _out = Game.Run(Game.ToLevel(4) + Game.PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
 			+ "hit DraggableBomb DeadlyStone 1\nwait 5.4\nscreen\nwait 0.2\nscreen\nwait 0.5\nscreen\nwait 1\nscreen\nhit DraggableBomb DeadlyStone 1\n", Game.Progress(3));
 		// the explosion that the bomb loaded while hidden shows with it, never played
 		Assert.Contains("object DraggableBomb 150 68 alpha 1", Game.After(_out, "screen"));
@@ -60,7 +54,7 @@ public class LevelPartTests
 	[Fact]
 	public void TheSiphonBottleTouchedOnItsHeadHissesThenPushesItselfAfterAboutThreeSeconds()
 	{
-		string _out = Game.Run(ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 2.8\nscreen\nwait 1\nscreen\nwait 5\nscreen\n", Game.Progress(4));
+		string _out = Game.Run(Game.ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 2.8\nscreen\nwait 1\nscreen\nwait 5\nscreen\n", Game.Progress(4));
 		Assert.Equal(800, X(_out, 1, "SiphonBottle"));
 		Assert.Contains("sound sounds/siphon", Game.After(_out, "screen", 2));
 		Assert.Equal(800, X(_out, 3, "SiphonBottle"));
@@ -71,7 +65,7 @@ public class LevelPartTests
 	[Fact]
 	public void ThePlatformGoesAHundredPixelsEachWayAndTurnsBackWhenHit()
 	{
-		string _out = Game.Run(ToLevel(6) + "wait 0.9\nscreen\nwait 1.5\nscreen\nhit Platform Snail 1\nwait 0.3\nscreen\n", Game.Progress(5));
+		string _out = Game.Run(Game.ToLevel(6) + "wait 0.9\nscreen\nwait 1.5\nscreen\nhit Platform Snail 1\nwait 0.3\nscreen\n", Game.Progress(5));
 		// 50 pixels a second: to the right from 512, back from 612, then right again after the hit
 		Assert.InRange(X(_out, 1, "Platform"), 560, 566);
 		Assert.InRange(X(_out, 2, "Platform"), 583, 589);
@@ -81,7 +75,7 @@ public class LevelPartTests
 	[Fact]
 	public void HitFoodSpreadsItsSmellAndPullsTheSnailWhoSaysSo()
 	{
-		string _out = Game.Run(ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 1\nscreen\nwait 3\nscreen\n", Game.Progress(6));
+		string _out = Game.Run(Game.ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 1\nscreen\nwait 3\nscreen\n", Game.Progress(6));
 		Assert.Equal(512, X(_out, 1, "Snail"));
 		Assert.Equal(700, X(_out, 1, "Smell0"));
 		Assert.Equal(700, X(_out, 1, "Smell1"));
@@ -97,7 +91,7 @@ public class LevelPartTests
 	public void TheStormCloudRainsOnceAllIsPlacedAndResetsTheLevelWhenItLeavesTheScreen()
 	{
 		// the level's stones end it before the cloud (30 px/s after 4 s) could cross 1024 px, so it is moved near the edge
-		string _out = Game.Run(ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 7\nscreen\n"
+		string _out = Game.Run(Game.ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 7\nscreen\n"
 			+ "move StormCloud 1112 118\nwait 0.1\nscreen\nwait 1\nscreen\n", Game.Progress(2));
 		Assert.DoesNotContain("object DeadlyObject Drop", Game.After(_out, "screen"));
 		Assert.Contains("object DeadlyObjectDrop0 60 ", Game.After(_out, "screen", 2));

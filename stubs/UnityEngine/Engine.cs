@@ -65,13 +65,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void Send(GameObject go, string name, object arg)
-		{
-			foreach (MonoBehaviour _mb in go.GetComponents<MonoBehaviour>())
-				if (Running(_mb))
-					Call(_mb, name, arg, true);
-		}
-
 		internal static void Added(Component c)
 		{
 			MonoBehaviour _mb = c as MonoBehaviour;

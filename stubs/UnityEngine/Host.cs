@@ -90,10 +90,10 @@ namespace UnityEngine
 				_rb.velocity = _normal * speed;
 			Collision _toA = Contact(_ca, _cb, _rb, _normal), _toB = Contact(_cb, _ca, _ra, -_normal);
 			GameObject _ta = _ra != null ? _ra.gameObject : _a, _tb = _rb != null ? _rb.gameObject : _b;
-			Engine.Send(_ta, "OnCollisionEnter", _toA);
-			Engine.Send(_tb, "OnCollisionEnter", _toB);
-			Engine.Send(_ta, "OnCollisionExit", _toA);
-			Engine.Send(_tb, "OnCollisionExit", _toB);
+			_ta.SendMessage("OnCollisionEnter", _toA, SendMessageOptions.DontRequireReceiver);
+			_tb.SendMessage("OnCollisionEnter", _toB, SendMessageOptions.DontRequireReceiver);
+			_ta.SendMessage("OnCollisionExit", _toA, SendMessageOptions.DontRequireReceiver);
+			_tb.SendMessage("OnCollisionExit", _toB, SendMessageOptions.DontRequireReceiver);
 			return null;
 		}
 
@@ -116,8 +116,8 @@ namespace UnityEngine
 				return "no active object " + (_a == null ? name : otherName);
 			if (_a.collider == null || _b.collider == null)
 				return "no collider on " + (_a.collider == null ? name : otherName);
-			Engine.Send(_a, "OnTriggerEnter", _b.collider);
-			Engine.Send(_b, "OnTriggerEnter", _a.collider);
+			_a.SendMessage("OnTriggerEnter", _b.collider, SendMessageOptions.DontRequireReceiver);
+			_b.SendMessage("OnTriggerEnter", _a.collider, SendMessageOptions.DontRequireReceiver);
 			return null;
 		}
 
