@@ -18,6 +18,8 @@ public static class Program
 		Host.SetScreen(int.Parse(_size[0]), int.Parse(_size[1]));
 		Host.SetAbsoluteURL(_args.Length > 1 ? _args[1] : "");
 		Scenes.Register();
+		// Stands for the project's time setting (Unity's Time Manager): the game runs at a time scale of 10.
+		Time.timeScale = 10;
 		Host.Start();
 
 		string _line;

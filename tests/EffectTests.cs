@@ -8,8 +8,8 @@ public class EffectTests
 	[Fact]
 	public void TheFirstObjectLineShowsInAnIdeaBubbleWithItsSoundWhichTheNextMenuStops()
 	{
-		// level 1 has no timed lines (they start 5 s in)
-		string _out = Game.Run(Game.ToLevel1 + "wait 7\n" + Game.PlaceFirst + "\nscreen\n" + Game.HudHelp + "\nscreen\n");
+		// level 1 has no timed lines (they start 0.5 s in)
+		string _out = Game.Run(Game.ToLevel1 + "wait 0.7\n" + Game.PlaceFirst + "\nscreen\n" + Game.HudHelp + "\nscreen\n");
 		Assert.DoesNotContain("show BubbleTimed", _out);
 		Assert.Contains("ShowBubble - What is that thing?", Game.After(_out, Game.PlaceFirst));
 		string _bubble = Game.After(_out, "screen");
@@ -19,11 +19,11 @@ public class EffectTests
 	}
 
 	[Fact]
-	public void TheLevelsTimedLineShowsInASpeechBubbleFiveSecondsIn()
+	public void TheLevelsTimedLineShowsInASpeechBubbleHalfASecondIn()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 4.5\nscreen\nwait 1\nscreen\n", Game.Progress(1));
-		Assert.DoesNotContain("BubbleTimed", Game.After(_out, "wait 4.5"));
-		Assert.Contains("show BubbleTimed - Help me get home.", Game.After(_out, "wait 1"));
+		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 0.45\nscreen\nwait 0.1\nscreen\n", Game.Progress(1));
+		Assert.DoesNotContain("BubbleTimed", Game.After(_out, "wait 0.45"));
+		Assert.Contains("show BubbleTimed - Help me get home.", Game.After(_out, "wait 0.1"));
 		Assert.DoesNotContain("Bubble(Clone)", Game.After(_out, "screen"));
 		Assert.Matches("object SpeechBubble\\(Clone\\) .*\nobject Text .* \"Help me get home.\"", Game.After(_out, "screen", 2));
 	}
@@ -39,7 +39,7 @@ public class EffectTests
 	[Fact]
 	public void ResizeLaysOutTheMenusAgainForTheNewScreen()
 	{
-		string _out = Game.Run("wait 31\nscreen\nresize 2048 1536\nscreen\nclick 1048 822\nwait 12\nscreen\n");
+		string _out = Game.Run("wait 31\nscreen\nresize 2048 1536\nscreen\nclick 1048 822\nwait 1.3\nscreen\n");
 		Assert.Contains("Screen resize - 2048x1536", Game.After(_out, "resize 2048 1536"));
 		foreach (string _t in new[] { "bg", "title", "play", "more-games" })
 		{
@@ -56,14 +56,14 @@ public class EffectTests
 	[Fact]
 	public void DustGoesWithItsCloudTheObjectLimitShowsItsAxesTheSpinnerAndWindmillTurnAndTheReloaderReloadsTheLevel()
 	{
-		string _out = Game.Run(Game.ToLevel(8) + "screen\nsend Spinner SpinLeft\nwait 0.5\nsend Spinner StopSpinning\nscreen\nwait 0.5\n" + Game.PlaceFirst
-			+ "\nscreen\nsend Reloader Reload\nwait 0.1\nscreen\n", Game.Progress(7));
+		string _out = Game.Run(Game.ToLevel(8) + "screen\nsend Spinner SpinLeft\nwait 0.02\nsend Spinner StopSpinning\nscreen\nwait 0.5\n" + Game.PlaceFirst
+			+ "\nscreen\nsend Reloader Reload\nwait 0.02\nscreen\n", Game.Progress(7));
 		string _start = Game.After(_out, "screen");
 		Assert.Contains("object Dust 400 668 ", _start);
 		Assert.Contains("object Spinner 950 268 alpha 1\n", _start);
 		Assert.Matches("object Windmill 950 168 alpha 1 turned \\d+", _start);
 		string _spun = Regex.Match(Game.After(_out, "screen", 2), "object Spinner 950 268 alpha 1 turned (\\d+)").Groups[1].Value;
-		Assert.InRange(int.Parse(_spun), 100, 130);
+		Assert.InRange(int.Parse(_spun), 80, 100);
 		Assert.Contains("object Spinner 950 268 alpha 1 turned " + _spun + "\n", Game.After(_out, "screen", 3));
 		foreach (string _g in new[] { "(512.0, 620.0, 0.0) RGBA(0.000, 1.000, 0.000", "(512.0, 619.0, 0.0) RGBA(0.000, 0.500, 0.000", "(512.0, 618.0, 2.0) RGBA(0.000, 0.000, 1.000",
 			"(512.0, 618.0, 1.0) RGBA(0.000, 0.000, 0.500", "(514.0, 618.0, 0.0) RGBA(1.000, 0.000, 0.000", "(513.0, 618.0, 0.0) RGBA(0.500, 0.000, 0.000" })

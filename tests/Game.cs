@@ -30,14 +30,14 @@ public static class Game
 	public const string PlaceBoth = PlaceFirst + "\n" + PlaceSecond + "\n";
 
 	// The main menu once the trailer has given up on the missing server, then the level select
-	// (its buttons wait 12 seconds after a menu change).
-	public const string ToLevelSelect = "wait 31\n" + Play + "\nwait 12\n";
+	// (its buttons wait 1.2 seconds after a menu change).
+	public const string ToLevelSelect = "wait 31\n" + Play + "\nwait 1.3\n";
 	public const string ToLevel1 = ToLevelSelect + Level1 + "\nwait 1\n";
 
 	// The level's button in the level select, then a frame for its scene.
 	public static string ToLevel(int level)
 	{
-		return ToLevelSelect + "click " + (341 + 81 * ((level - 1) % 6)) + " " + new[] { 198, 368, 478, 643 }[(level - 1) / 6] + "\nwait 0.1\n";
+		return ToLevelSelect + "click " + (341 + 81 * ((level - 1) % 6)) + " " + new[] { 198, 368, 478, 643 }[(level - 1) / 6] + "\nwait 0.02\n";
 	}
 
 	// Saved progress: the levels before the given one completed with the given stars.

@@ -13,7 +13,7 @@ public class HudTests
 	[Fact]
 	public void TheSoundButtonMutesAndUnmutesEverySound()
 	{
-		string _out = Game.Run(Game.ToLevel1 + Game.HudSound + "\nscreen\ntouch Star Snail\nscreen\nwait 6\n" + Game.HudSound + "\n" + Game.HudStart + "\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + Game.HudSound + "\nscreen\ntouch Star Snail\nscreen\nwait 0.6\n" + Game.HudSound + "\n" + Game.HudStart + "\nscreen\n");
 		Assert.Equal("sprites/sound-disabled", SoundButton(Game.After(_out, "screen")));
 		Assert.Contains("sound sounds/star muted\n", Game.After(_out, "screen", 2));
 		string _unmuted = Game.After(_out, "screen", 3);
@@ -25,7 +25,7 @@ public class HudTests
 	[Fact]
 	public void TheHelpShowsOverTheLevelWithTheCountdownStoppedAndItsCloseReturnsToTheHud()
 	{
-		string _out = Game.Run(Game.ToLevel1 + "wait 20\nscreen\n" + Game.HudHelp + "\nscreen\nwait 30\n" + Game.PlaceFirst + "\n" + Game.HelpClose + "\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + "wait 1.2\nscreen\n" + Game.HudHelp + "\nscreen\nwait 3\n" + Game.PlaceFirst + "\n" + Game.HelpClose + "\nscreen\n");
 		Assert.Contains("gui \"+00:10\"", Game.After(_out, "screen"));
 		string _help = Game.After(_out, "screen", 2);
 		Assert.Contains("gui sprites/help/help ", _help);
@@ -54,10 +54,10 @@ public class HudTests
 	[Fact]
 	public void RestartByButtonOrKeyResetsTheLevelAndCountsAnAttemptAndMenuGoesToTheLevelSelect()
 	{
-		// the wait lets the countdown run before the first restart and the menu's 12 s pass
+		// the wait lets the countdown run before the first restart and the menu's 1.2 s pass
 		string _prefs = Path.GetTempFileName() + ".json";
-		string _out = Game.Run(Game.ToLevel1 + "wait 2\n" + Game.PlaceFirst + "\nwait 10\n" + Game.HudRestart + "\nscreen\nwait 3\n" + Game.PlaceFirst
-			+ "\nkey R\nscreen\n" + Game.HudMenu + "\nscreen\n", _prefs);
+		string _out = Game.Run(Game.ToLevel1 + "wait 1\n" + Game.PlaceFirst + "\nwait 0.5\n" + Game.HudRestart + "\nscreen\nwait 0.3\n" + Game.PlaceFirst
+			+ "\nkey R\nwait 0.02\nscreen\n" + Game.HudMenu + "\nscreen\n", _prefs);
 		foreach (int i in new[] { 1, 2 })
 		{
 			string _reset = Game.After(_out, "screen", i);
@@ -73,7 +73,7 @@ public class HudTests
 	[Fact]
 	public void TheStartButtonSetsTheHazardsOffWithoutPlacingAndTheLevelEnds()
 	{
-		string _out = Game.Run(Game.ToLevel1 + Game.HudStart + "\nscreen\nwait 5\nscreen\nwait 18\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + Game.HudStart + "\nscreen\nwait 0.5\nscreen\nwait 1.8\nscreen\n");
 		Assert.Contains("manual start falling", _out);
 		Assert.Contains("sound sounds/fear\n", Game.After(_out, "screen"));
 		string _falling = Game.After(_out, "screen", 2);

@@ -11,8 +11,8 @@ public class LevelEndTests
 	public void TheRescuedSnailEarnsItsStarsWhoseScoreOpensTheNextLevelAndTheEndDialogButtonsWork()
 	{
 		string _prefs = Path.GetTempFileName() + ".json";
-		string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "touch Star Snail\nwait 25\nscreen\n" + Game.EndRestart + "\nscreen\n" + Game.PlaceBoth + "wait 25\n"
-			+ Game.EndNext + "\nscreen\n" + Game.PlaceBoth + "wait 25\n" + Game.EndMenu + "\nscreen\n", _prefs);
+		string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "touch Star Snail\nwait 2.5\nscreen\n" + Game.EndRestart + "\nscreen\n" + Game.PlaceBoth + "wait 2.5\n"
+			+ Game.EndNext + "\nscreen\n" + Game.PlaceBoth + "wait 2.5\n" + Game.EndMenu + "\nscreen\n", _prefs);
 		string _end = Game.After(_out, "screen");
 		Assert.Contains("gui \"Level 1 done!\"", _end);
 		Assert.Equal("340 334 0 0", Shown.Gui(_end, Snail));
@@ -35,14 +35,14 @@ public class LevelEndTests
 	public void TheHourglassStarStaysUntilTheCountdownIsPastMinus09AndTheStarsStarTakesItsPlace()
 	{
 		// placed at 109.5 s the countdown stops at about -0.65 s when the snail is rescued
-		string _out = Game.Run(Game.ToLevel1 + "wait 108.5\n" + Game.PlaceBoth + "wait 19\nscreen\nwait 5\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + "wait 9.5\n" + Game.PlaceBoth + "wait 1.9\nscreen\nwait 0.5\nscreen\n");
 		Assert.Contains("gui \"-00:01\"", Game.After(_out, "screen"));
 		string _end = Game.After(_out, "screen", 2);
 		Assert.Equal("460 334 0 0", Shown.Gui(_end, Hourglass));
 		Assert.Equal("580 334 0 0.5", Shown.Gui(_end, Stars));
 
 		string _prefs = Path.GetTempFileName() + ".json";
-		_out = Game.Run(Game.ToLevel1 + "wait 140\ntouch Star Snail\n" + Game.PlaceBoth + "wait 25\nscreen\n", _prefs);
+		_out = Game.Run(Game.ToLevel1 + "wait 14\ntouch Star Snail\n" + Game.PlaceBoth + "wait 2.5\nscreen\n", _prefs);
 		_end = Game.After(_out, "screen");
 		Assert.Equal("340 334 0 0", Shown.Gui(_end, Snail));
 		Assert.Equal("460 334 0 0", Shown.Gui(_end, Stars));
@@ -53,7 +53,7 @@ public class LevelEndTests
 	[Fact]
 	public void AfterTheLastLevelTheCreditsShowAndTheirPlayButtonGoesToTheMainMenu()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\n" + Game.PlaceBoth + "wait 25\nscreen\nclick 642 482\nscreen\n", Game.Progress(23));
+		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\n" + Game.PlaceBoth + "wait 2.5\nscreen\nclick 642 482\nscreen\n", Game.Progress(23));
 		Assert.Contains("switch to level 24", _out);
 		string _credits = Game.After(_out, "screen");
 		Assert.Contains("gui \"You finished the game!\"", _credits);
@@ -68,7 +68,7 @@ public class LevelEndTests
 	public void AKilledOrFallenSnailSaysSoAndTheLevelRestarts()
 	{
 		string _prefs = Path.GetTempFileName() + ".json";
-		string _out = Game.Run(Game.ToLevel1 + Game.HudStart + "\nwait 2\nhit Snail DeadlyStone 5\nscreen\nwait 22\nscreen\nwait 3\n" + Game.PlaceFirst
+		string _out = Game.Run(Game.ToLevel1 + Game.HudStart + "\nwait 0.2\nhit Snail DeadlyStone 5\nscreen\nwait 2.2\nscreen\nwait 0.3\n" + Game.PlaceFirst
 			+ "\nmove Snail 2000 300\nscreen\n", _prefs);
 		Assert.Matches(new Regex("ShowBubble - (Oh my shell!|Ouch! That hurt.)"), Game.After(_out, "hit Snail DeadlyStone 5"));
 		string _dead = Game.After(_out, "screen");
@@ -90,8 +90,8 @@ public class LevelEndTests
 	[Fact]
 	public void TheSunEndsItsLevelOncePlacedOrStartedAndRestartsItWhenItKillsTheSnail()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 5\nscreen\nwait 20\nscreen\n" + Game.EndRestart + "\n"
-			+ Game.PlaceBoth + "wait 5\nhit Snail DeadlySun 5\nwait 20\nscreen\nwait 3\n" + Game.HudStart + "\nwait 25\nscreen\n", Game.Progress(1));
+		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 0.5\nscreen\nwait 2\nscreen\n" + Game.EndRestart + "\n"
+			+ Game.PlaceBoth + "wait 0.5\nhit Snail DeadlySun 5\nwait 2\nscreen\nwait 0.3\n" + Game.HudStart + "\nwait 2.5\nscreen\n", Game.Progress(1));
 		string _start = Game.After(_out, "screen");
 		Assert.Contains("gui \"Level 2\"", _start);
 		Assert.Null(Shown.Object(_start, "DeadlyStone"));

@@ -13,7 +13,7 @@ public class LevelPartTests
 	[Fact]
 	public void TheStarIsTakenOnceBySnailNotByAStoneWithItsSoundAndLineAndCountsForTheStarsStar()
 	{
-		string _out = Game.Run(Game.ToLevel1 + "touch Star DeadlyStone\nscreen\ntouch Star Snail\nscreen\ntouch Star Snail\n" + Game.PlaceBoth + "wait 25\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + "touch Star DeadlyStone\nscreen\ntouch Star Snail\nscreen\ntouch Star Snail\n" + Game.PlaceBoth + "wait 2.5\nscreen\n");
 		Assert.Contains("object Star 700 318 alpha 1", Game.After(_out, "screen"));
 		Assert.DoesNotContain("sound sounds/star", Game.After(_out, "screen"));
 		string _taken = Game.After(_out, "screen", 2);
@@ -29,8 +29,8 @@ public class LevelPartTests
 	[Fact]
 	public void APlacedBombHitHardEnoughExplodesAfterItsDelayFadingOutAndStopsColliding()
 	{
-		string _out = Game.Run(Game.ToLevel(4) + Game.PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 7\nscreen\n"
-			+ "hit DraggableBomb DeadlyStone 1\nwait 5.4\nscreen\nwait 0.2\nscreen\nwait 0.5\nscreen\nwait 1\nscreen\nhit DraggableBomb DeadlyStone 1\n", Game.Progress(3));
+		string _out = Game.Run(Game.ToLevel(4) + Game.PlaceBoth + "screen\ndrag 150 68 450 300\nhit DraggableBomb DeadlyStone 0.4\nwait 0.7\nscreen\n"
+			+ "hit DraggableBomb DeadlyStone 1\nwait 0.54\nscreen\nwait 0.04\nscreen\nwait 0.04\nscreen\nwait 0.1\nscreen\nhit DraggableBomb DeadlyStone 1\n", Game.Progress(3));
 		// the explosion that the bomb loaded while hidden shows with it, never played
 		Assert.Contains("object DraggableBomb 150 68 alpha 1", Game.After(_out, "screen"));
 		Assert.Contains("object Explosion 0 ", Game.After(_out, "screen"));
@@ -52,9 +52,9 @@ public class LevelPartTests
 	}
 
 	[Fact]
-	public void TheSiphonBottleTouchedOnItsHeadHissesThenPushesItselfAfterAboutThreeSeconds()
+	public void TheSiphonBottleTouchedOnItsHeadHissesThenPushesItselfAfterAboutThreeTenthsOfASecond()
 	{
-		string _out = Game.Run(Game.ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 2.8\nscreen\nwait 1\nscreen\nwait 5\nscreen\n", Game.Progress(4));
+		string _out = Game.Run(Game.ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 0.26\nscreen\nwait 0.1\nscreen\nwait 0.5\nscreen\n", Game.Progress(4));
 		Assert.Equal(800, X(_out, 1, "SiphonBottle"));
 		Assert.Contains("sound sounds/siphon", Game.After(_out, "screen", 2));
 		Assert.Equal(800, X(_out, 3, "SiphonBottle"));
@@ -65,17 +65,17 @@ public class LevelPartTests
 	[Fact]
 	public void ThePlatformGoesAHundredPixelsEachWayAndTurnsBackWhenHit()
 	{
-		string _out = Game.Run(Game.ToLevel(6) + "wait 0.9\nscreen\nwait 1.5\nscreen\nhit Platform Snail 1\nwait 0.3\nscreen\n", Game.Progress(5));
-		// 50 pixels a second: to the right from 512, back from 612, then right again after the hit
+		string _out = Game.Run(Game.ToLevel(6) + "wait 0.06\nscreen\nwait 0.16\nscreen\nhit Platform Snail 1\nwait 0.02\nscreen\n", Game.Progress(5));
+		// a pixel a physics step, ten a frame: to the right from 512, back from 612, then right again after the hit
 		Assert.InRange(X(_out, 1, "Platform"), 560, 566);
-		Assert.InRange(X(_out, 2, "Platform"), 583, 589);
-		Assert.InRange(X(_out, 3, "Platform") - X(_out, 2, "Platform"), 13, 17);
+		Assert.InRange(X(_out, 2, "Platform"), 579, 585);
+		Assert.InRange(X(_out, 3, "Platform") - X(_out, 2, "Platform"), 18, 22);
 	}
 
 	[Fact]
 	public void HitFoodSpreadsItsSmellAndPullsTheSnailWhoSaysSo()
 	{
-		string _out = Game.Run(Game.ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 1\nscreen\nwait 3\nscreen\n", Game.Progress(6));
+		string _out = Game.Run(Game.ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 0.1\nscreen\nwait 0.3\nscreen\n", Game.Progress(6));
 		Assert.Equal(512, X(_out, 1, "Snail"));
 		Assert.Equal(700, X(_out, 1, "Smell0"));
 		Assert.Equal(700, X(_out, 1, "Smell1"));
@@ -90,17 +90,17 @@ public class LevelPartTests
 	[Fact]
 	public void TheStormCloudRainsOnceAllIsPlacedAndResetsTheLevelWhenItLeavesTheScreen()
 	{
-		// the level's stones end it before the cloud (30 px/s after 4 s) could cross 1024 px, so it is moved near the edge
-		string _out = Game.Run(Game.ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 7\nscreen\n"
-			+ "move StormCloud 1112 118\nwait 0.1\nscreen\nwait 1\nscreen\n", Game.Progress(2));
+		// the level's stones end it before the cloud (300 px/s after 0.4 s) could cross 1024 px, so it is moved near the edge
+		string _out = Game.Run(Game.ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 0.7\nscreen\n"
+			+ "move StormCloud 1060 118\nwait 0.1\nscreen\nwait 0.2\nscreen\n", Game.Progress(2));
 		Assert.DoesNotContain("object DeadlyObject Drop", Game.After(_out, "screen"));
 		Assert.Contains("object DeadlyObjectDrop0 60 ", Game.After(_out, "screen", 2));
 		Assert.DoesNotContain("Drop 0(Clone)", Game.After(_out, "screen", 2));
 		string _raining = Game.After(_out, "screen", 3);
 		Assert.InRange(X(_out, 3, "StormCloud"), 150, 250);
 		Assert.Contains("object DeadlyObjectDrop2(Clone) ", _raining);
-		Assert.DoesNotContain("Reset Storm Cloud", Game.After(_out, "wait 0.1", 3));
-		Assert.Contains("Reset Storm Cloud", Game.After(_out, "wait 1", 2));
+		Assert.DoesNotContain("Reset Storm Cloud", Game.After(_out, "wait 0.1", 2));
+		Assert.Contains("Reset Storm Cloud", Game.After(_out, "wait 0.2"));
 		string _reset = Game.After(_out, "screen", 5);
 		Assert.Contains("object StormCloud 100 118 ", _reset);
 		Assert.Contains("object Draggable1 150 68 ", _reset);

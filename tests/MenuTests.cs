@@ -55,7 +55,7 @@ public class MenuTests
 	[Fact]
 	public void PickingALevelGoesToItsHudWhoseCountdownRunsAtATenthOfGameTimeAndThenBelowZero()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + Game.Level1 + "\nscreen\nwait 60\nscreen\nwait 80\nscreen\n");
+		string _out = Game.Run(Game.ToLevelSelect + Game.Level1 + "\nscreen\nwait 6\nscreen\nwait 8\nscreen\n");
 		// the loading dialog lasts less than a frame (the level loads at the end of the click's frame)
 		Assert.Contains("switch to level 1", Game.After(_out, Game.Level1));
 		string _hud = Game.After(_out, "screen");

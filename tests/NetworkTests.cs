@@ -11,15 +11,15 @@ public class NetworkTests
 	private const string Trailer = "gui http://config.example/img/trailer.png 0 0 1024 768 ", BigAd = "gui http://config.example/img/ads_normal.png ",
 		SmallAd = "gui http://config.example/img/ads_min.png ";
 
-	// With the server the trailer shows for 100 s before the main menu.
-	private const string ToLevel1 = "wait 101\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\n";
+	// With the server the trailer shows for 10 s before the main menu.
+	private const string ToLevel1 = "wait 11\n" + Game.Play + "\nwait 1.3\n" + Game.Level1 + "\nwait 1\n";
 
 	[Fact]
 	public void TheConfigBringsTheTrailerWithItsCountdownAndLinkThenTheMainMenuWithItsBigAdAndMoreGames()
 	{
 		using (Game.Server _server = new Game.Server())
 		{
-			string _out = Game.Run("wait 1\nscreen\nclick 500 300\nwait 60\nscreen\nwait 38\nscreen\nwait 2\nscreen\nclick 512 630\nclick 524 498\n", proxy: _server.Proxy);
+			string _out = Game.Run("wait 1\nscreen\nclick 500 300\nwait 6\nscreen\nwait 2.8\nscreen\nwait 0.4\nscreen\nclick 512 630\nclick 524 498\n", proxy: _server.Proxy);
 			Assert.Contains("http://more-games.example/trailer - http://config.example/img/trailer.png", _out);
 			string _trailer = Game.After(_out, "screen");
 			Assert.Contains(Trailer, _trailer);
@@ -46,7 +46,7 @@ public class NetworkTests
 			"\"ads_normal\":\"http://config.example/img/ads_normal.png\"", "\"ads_normal_rand\":\"0\"", "\"ads_normal_url\":\"http://more-games.example/ads_normal\"", ""));
 		using (Game.Server _server = new Game.Server(_config))
 		{
-			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\nscreen\n", proxy: _server.Proxy);
+			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 1.3\n" + Game.Level1 + "\nwait 1\nscreen\n", proxy: _server.Proxy);
 			Assert.Contains("Error, invalid trailer URLs!", _out);
 			string _menu = Game.After(_out, "screen");
 			Assert.Contains("gui sprites/main_menu/play ", _menu);
@@ -62,7 +62,7 @@ public class NetworkTests
 	{
 		using (Game.Server _server = new Game.Server())
 		{
-			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 12\n" + Game.Level1 + "\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 25\nscreen\n",
+			string _out = Game.Run("wait 1\nscreen\n" + Game.Play + "\nwait 1.3\n" + Game.Level1 + "\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 2.5\nscreen\n",
 				proxy: _server.Proxy, args: new[] { "1024x768", "http://blocked-portal.example/game" });
 			Assert.Contains("Ad was blocked by host http://blocked-portal.example", _out);
 			Assert.DoesNotContain("trailer.png", _out);
@@ -78,7 +78,7 @@ public class NetworkTests
 	{
 		using (Game.Server _server = new Game.Server())
 		{
-			string _out = Game.Run(ToLevel1 + "wait 2\nscreen\nclick 477 705\n" + Game.HudRestart + "\nwait 1\ntouch Star Snail\n" + Game.PlaceBoth + "wait 25\nscreen\nclick 512 580\nquit\n",
+			string _out = Game.Run(ToLevel1 + "wait 2\nscreen\nclick 477 705\n" + Game.HudRestart + "\nwait 1\ntouch Star Snail\n" + Game.PlaceBoth + "wait 2.5\nscreen\nclick 512 580\nquit\n",
 				proxy: _server.Proxy);
 			return Tuple.Create(_out, _server.Lines);
 		}
@@ -118,11 +118,11 @@ public class NetworkTests
 	[Fact]
 	public void WithoutTheServerTheRecordsStayQueuedAndTheBuiltInHostListBlocksAds()
 	{
-		string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "wait 25\n", args: new[] { "1024x768", "http://arcade-portal.example/play" });
+		string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "wait 2.5\n", args: new[] { "1024x768", "http://arcade-portal.example/play" });
 		Assert.Contains("Error, cannot download NetwConfig!", _out);
 		Assert.Contains("Ad was blocked by host http://arcade-portal.example", _out);
 		Assert.DoesNotContain("Error, invalid trailer URLs!", _out);
-		Assert.Contains("Connection not available", Game.After(_out, "wait 25"));
+		Assert.Contains("Connection not available", Game.After(_out, "wait 2.5"));
 		Assert.DoesNotContain("Track info sent!", _out);
 	}
 }

@@ -5,8 +5,8 @@ public class PlacingTests
 	[Fact]
 	public void ObjectsArePlacedInTurnWithTheBarFollowingThenTheHazardsStartAndRestartPutsThemBack()
 	{
-		string _out = Game.Run(Game.ToLevel1 + "wait 2\nscreen\ndrag 150 68 300 100\nscreen\n" + Game.PlaceFirst + "\nwait 5\nscreen\n"
-			+ Game.PlaceSecond + "\nwait 5\nscreen\n" + Game.HudRestart + "\nscreen\n" + Game.PlaceFirst + "\nwait 5\nscreen\n");
+		string _out = Game.Run(Game.ToLevel1 + "wait 2\nscreen\ndrag 150 68 300 100\nscreen\n" + Game.PlaceFirst + "\nwait 0.5\nscreen\n"
+			+ Game.PlaceSecond + "\nwait 0.5\nscreen\n" + Game.HudRestart + "\nscreen\n" + Game.PlaceFirst + "\nwait 0.5\nscreen\n");
 		// the first object waits at its start, the second stands in the bar
 		foreach (int i in new[] { 1, 2, 5 })
 		{
