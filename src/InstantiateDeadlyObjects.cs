@@ -160,7 +160,7 @@ public class InstantiateDeadlyObjects : MonoBehaviour {
 		if (_instantiate)
 			return;
 		Debug.Log("manual start falling");
-		Scene.ManualStart(false);
+		Scene.ManualStart(true);
 		_waitBeforeInstantiate = true;
 		_waitBeforeInstantiateTimer = _timeBeforeFalling;
 	}

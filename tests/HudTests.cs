@@ -70,15 +70,22 @@ public class HudTests
 		Assert.Contains("level-select-button", Game.After(_out, "screen", 3));
 	}
 
+	// level 3: the stones and the storm cloud
 	[Fact]
-	public void TheStartButtonSetsTheHazardsOffWithoutPlacingAndTheLevelEnds()
+	public void TheStartButtonSetsTheStonesAndTheRainOffWithoutPlacingARestartStopsThemAndTheLevelEnds()
 	{
-		string _out = Game.Run(Game.ToLevel1 + Game.HudStart + "\nscreen\nwait 0.5\nscreen\nwait 1.8\nscreen\n");
+		string _out = Game.Run(Game.ToLevel(3) + Game.HudStart + "\nscreen\nwait 0.5\nscreen\nwait 0.5\nscreen\n" + Game.HudRestart + "\nwait 1\nscreen\n"
+			+ Game.HudStart + "\nwait 2.5\nscreen\n", Game.Progress(2));
 		Assert.Contains("manual start falling", _out);
 		Assert.Contains("sound sounds/fear\n", Game.After(_out, "screen"));
 		string _falling = Game.After(_out, "screen", 2);
 		Assert.True(Shown.Object(_falling, "DeadlyStone")[1] > 300, _falling);
 		Assert.Equal(new[] { 150, 68 }, Shown.Object(_falling, "Draggable1"));
-		Assert.Contains("gui \"Level 1 done!\"", Game.After(_out, "screen", 3));
+		Assert.True(Shown.Object(_falling, "StormCloud")[0] > 100, _falling);
+		Assert.Contains("object DeadlyObjectDrop0(Clone) ", Game.After(_out, "screen", 3));
+		string _waiting = Game.After(_out, "screen", 4);
+		Assert.Contains("object StormCloud 100 118 ", _waiting);
+		Assert.DoesNotContain("object DeadlyObjectDrop", _waiting);
+		Assert.Contains("gui \"Level 3 done!\"", Game.After(_out, "screen", 5));
 	}
 }
