@@ -107,6 +107,8 @@ public static class Program
 		case "resize":
 			Host.SetScreen(int.Parse(_w[1]), int.Parse(_w[2]));
 			Host.Frame();
+			// the game lays out again in that frame's OnGUI; the camera follows in the next
+			Host.Frame();
 			break;
 		case "screen":
 			foreach (string _l in Host.ListScreen())

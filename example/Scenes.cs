@@ -1,8 +1,9 @@
 /*
  * The scenes and prefabs of the example host, built in code with the least that each script needs.
- * The world is laid out in the pixels of a 1024x768 screen, the camera at its centre. Scene 0 is
- * the start (GameController, Camera, ObjectLimit); scenes 1 to 24 are the levels, each adding in
- * turn one of the game's other parts to the snail, its objects to place, a star and the hazard.
+ * The world is laid out in the pixels of a 1024x768 screen, the camera at its centre, and its tk2d
+ * camera fits that native resolution into the screen. Scene 0 is the start (GameController,
+ * Camera, ObjectLimit); scenes 1 to 24 are the levels, each adding in turn one of the game's other
+ * parts to the snail, its objects to place, a star and the hazard.
  */
 using System;
 using UnityEngine;
@@ -58,7 +59,10 @@ public static class Scenes
 		_camera.transform.position = new Vector3(512, 384, -10);
 		_camera.tag = "MainCamera";
 		_camera.AddComponent<Camera>();
-		_camera.AddComponent<tk2dCamera>().resolutionOverride = new[] { new tk2dCameraResolutionOverride() };
+		tk2dCamera _tk2d = _camera.AddComponent<tk2dCamera>();
+		_tk2d.nativeResolutionWidth = 1024;
+		_tk2d.nativeResolutionHeight = 768;
+		_tk2d.resolutionOverride = new[] { new tk2dCameraResolutionOverride { autoScaleMode = tk2dCameraResolutionOverride.AutoScaleMode.FitVisible } };
 		Make("ObjectLimit", 512, 618);
 	}
 

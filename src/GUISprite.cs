@@ -133,7 +133,7 @@ public class GUISprite {
     {
         // Rebuilds screen position and size from the stored reference values for the current
         // screen size.
-        Vector2 _scale = new Vector2(Screen.width / _GUI_WIDTH, Screen.height / _GUI_HEIGHT);
+        _scale = new Vector2(Screen.width / _GUI_WIDTH, Screen.height / _GUI_HEIGHT);
 
         _position = new Vector2(_unscaledPosition.x * _scale.x, _unscaledPosition.y * _scale.y);
         _size = new Vector2(_unscaledSize.x * _scale.x, _unscaledSize.y * _scale.y);
@@ -169,7 +169,7 @@ public class GUISprite {
     public void Draw(Vector3 _position, float _alpha = 1.0f) {
 
        // The given position is in reference units and is scaled with the _scale stored at
-       // construction.
+       // construction or by the last Resize.
        this._position     = new Vector2(_position.x * (_scale.x), _position.y * (_scale.y));
         Draw(new Color(1,1,1, _alpha));
     }

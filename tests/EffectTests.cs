@@ -53,6 +53,24 @@ public class EffectTests
 		Assert.Equal(new[] { 1742, 1395, 281, 121 }, Rect(_select, "sprites/level_selection/menu"));
 	}
 
+	// At 800x600 the level's camera fits its 1024x768 world into the screen; the game's resize in the
+	// level gives it the scale of the game's 2048x1536 layout.
+	[Fact]
+	public void TheLevelsWorldFitsTheScreenAndFollowsTheGamesResize()
+	{
+		string _out = Game.Run("wait 31\nclick 409 321\nwait 1.3\nclick 266 155\nwait 1\nscreen\ndrag 117 53 400 300\nresize 1280 960\nscreen\ndrag 414 282 640 600\nwait 2.5\nscreen\n",
+			args: new[] { "800x600" });
+		string _fitted = Game.After(_out, "screen");
+		Assert.Equal(new[] { 117, 53 }, Shown.Object(_fitted, "Draggable1"));
+		Assert.Equal(new[] { 400, 405 }, Shown.Object(_fitted, "Snail"));
+		string _resized = Game.After(_out, "screen", 2);
+		Assert.Equal(new[] { 640, 480 }, Shown.Object(_resized, "Draggable1"));
+		Assert.Equal(new[] { 640, 564 }, Shown.Object(_resized, "Snail"));
+		string _end = Game.After(_out, "screen", 3);
+		Assert.Equal(new[] { 640, 600 }, Shown.Object(_end, "Draggable2"));
+		Assert.Contains("gui \"Level 1 done!\"", _end);
+	}
+
 	[Fact]
 	public void DustGoesWithItsCloudTheObjectLimitShowsItsAxesTheSpinnerAndWindmillTurnAndTheReloaderReloadsTheLevel()
 	{

@@ -123,18 +123,21 @@ public static class Game
 			Proxy = "http://" + _first.Task.Result.Substring(_first.Task.Result.LastIndexOf(' ') + 1);
 		}
 
+		// Stops the server and reads its output to the end.
 		public string[] Lines
 		{
 			get
 			{
-				System.Threading.Thread.Sleep(200);
+				_process.Kill();
+				_process.WaitForExit();
 				lock (_lines) return _lines.ToArray();
 			}
 		}
 
 		public void Dispose()
 		{
-			_process.Kill();
+			if (!_process.HasExited)
+				_process.Kill();
 			_process.Dispose();
 		}
 	}

@@ -50,10 +50,11 @@ public class LevelEndTests
 		Assert.Contains("\"levels_cfg\":\"1,2\\n0,0\\n", File.ReadAllText(_prefs));
 	}
 
+	// the play button is placed each frame, after a resize at its new place
 	[Fact]
 	public void AfterTheLastLevelTheCreditsShowAndTheirPlayButtonGoesToTheMainMenu()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\n" + Game.PlaceBoth + "wait 2.5\nscreen\nclick 642 482\nscreen\n", Game.Progress(23));
+		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\n" + Game.PlaceBoth + "wait 2.5\nscreen\nresize 1280 960\nclick 802 602\nscreen\n", Game.Progress(23));
 		Assert.Contains("switch to level 24", _out);
 		string _credits = Game.After(_out, "screen");
 		Assert.Contains("gui \"You finished the game!\"", _credits);

@@ -66,11 +66,25 @@ public class tk2dAnimatedSprite : tk2dSprite
 	}
 }
 
+// Drives its camera's projection each frame, as tk2d does: a world unit (a native pixel) shows as the
+// first override's scale in screen pixels in mode None, else (FitVisible) the native resolution
+// fitted into the screen.
 public class tk2dCamera : MonoBehaviour
 {
 	public int nativeResolutionWidth;
 	public int nativeResolutionHeight;
 	public tk2dCameraResolutionOverride[] resolutionOverride;
+
+	void Awake() { UpdateProjection(); }
+	void Update() { UpdateProjection(); }
+
+	private void UpdateProjection()
+	{
+		tk2dCameraResolutionOverride _first = resolutionOverride != null && resolutionOverride.Length > 0 ? resolutionOverride[0] : null;
+		float _scale = _first == null ? 1 : _first.autoScaleMode == tk2dCameraResolutionOverride.AutoScaleMode.None ? _first.scale
+			: System.Math.Min(Screen.width / (float)nativeResolutionWidth, Screen.height / (float)nativeResolutionHeight);
+		GetComponent<Camera>().orthographicSize = Screen.height / (2 * _scale);
+	}
 }
 
 public class tk2dCameraResolutionOverride

@@ -111,9 +111,14 @@ namespace UnityEngine
 		}
 	}
 
-	// Orthographic, one world unit to a screen pixel, the camera's position at the screen's centre.
+	// Orthographic, the camera's position at the screen's centre; orthographicSize is half the
+	// screen's height in world units, and at 0 (not set) a world unit is a screen pixel.
 	public class Camera : Behaviour
 	{
+		public float orthographicSize;
+
+		private float Scale { get { return orthographicSize > 0 ? Screen.height / (2 * orthographicSize) : 1; } }
+
 		public static Camera main
 		{
 			get
@@ -125,13 +130,13 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 _cam = transform.position;
-			return new Vector3(position.x - _cam.x + Screen.width / 2f, position.y - _cam.y + Screen.height / 2f, position.z - _cam.z);
+			return new Vector3((position.x - _cam.x) * Scale + Screen.width / 2f, (position.y - _cam.y) * Scale + Screen.height / 2f, position.z - _cam.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			Vector3 _cam = transform.position;
-			return new Vector3(position.x - Screen.width / 2f + _cam.x, position.y - Screen.height / 2f + _cam.y, position.z + _cam.z);
+			return new Vector3((position.x - Screen.width / 2f) / Scale + _cam.x, (position.y - Screen.height / 2f) / Scale + _cam.y, position.z + _cam.z);
 		}
 	}
 
