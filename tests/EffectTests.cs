@@ -53,22 +53,24 @@ public class EffectTests
 		Assert.Equal(new[] { 1742, 1395, 281, 121 }, Rect(_select, "sprites/level_selection/menu"));
 	}
 
-	// At 800x600 the level's camera fits its 1024x768 world into the screen; the game's resize in the
-	// level gives it the scale of the game's 2048x1536 layout.
+	// The level's camera fits the game's 2048x1536 world into the screen, at 800x600 and after the
+	// game's own resize in the level, which gives it the scale of the game's 2048x1536 layout.
 	[Fact]
 	public void TheLevelsWorldFitsTheScreenAndFollowsTheGamesResize()
 	{
-		string _out = Game.Run("wait 31\nclick 409 321\nwait 1.3\nclick 266 155\nwait 1\nscreen\ndrag 117 53 400 300\nresize 1280 960\nscreen\ndrag 414 282 640 600\nwait 2.5\nscreen\n",
+		string _out = Game.Run("wait 31\nclick 409 321\nwait 1.3\nclick 266 155\nwait 1\nscreen\ndrag 117 53 400 300\nresize 1280 960\nscreen\ndrag 188 85 640 600\nwait 2.5\nscreen\nresize 800 600\nscreen\n",
 			args: new[] { "800x600" });
 		string _fitted = Game.After(_out, "screen");
 		Assert.Equal(new[] { 117, 53 }, Shown.Object(_fitted, "Draggable1"));
 		Assert.Equal(new[] { 400, 405 }, Shown.Object(_fitted, "Snail"));
 		string _resized = Game.After(_out, "screen", 2);
 		Assert.Equal(new[] { 640, 480 }, Shown.Object(_resized, "Draggable1"));
-		Assert.Equal(new[] { 640, 564 }, Shown.Object(_resized, "Snail"));
+		Assert.Equal(new[] { 188, 85 }, Shown.Object(_resized, "Draggable2"));
+		Assert.Equal(new[] { 640, 648 }, Shown.Object(_resized, "Snail"));
 		string _end = Game.After(_out, "screen", 3);
 		Assert.Equal(new[] { 640, 600 }, Shown.Object(_end, "Draggable2"));
 		Assert.Contains("gui \"Level 1 done!\"", _end);
+		Assert.Equal(new[] { 400, 405 }, Shown.Object(Game.After(_out, "screen", 4), "Snail"));
 	}
 
 	[Fact]
@@ -83,9 +85,9 @@ public class EffectTests
 		string _spun = Regex.Match(Game.After(_out, "screen", 2), "object Spinner 950 268 alpha 1 turned (\\d+)").Groups[1].Value;
 		Assert.InRange(int.Parse(_spun), 80, 100);
 		Assert.Contains("object Spinner 950 268 alpha 1 turned " + _spun + "\n", Game.After(_out, "screen", 3));
-		foreach (string _g in new[] { "(512.0, 620.0, 0.0) RGBA(0.000, 1.000, 0.000", "(512.0, 619.0, 0.0) RGBA(0.000, 0.500, 0.000", "(512.0, 618.0, 2.0) RGBA(0.000, 0.000, 1.000",
-			"(512.0, 618.0, 1.0) RGBA(0.000, 0.000, 0.500", "(514.0, 618.0, 0.0) RGBA(1.000, 0.000, 0.000", "(513.0, 618.0, 0.0) RGBA(0.500, 0.000, 0.000" })
-			Assert.Contains("gizmo (512.0, 618.0, 0.0) " + _g, _start);
+		foreach (string _g in new[] { "(1024.0, 1238.0, 0.0) RGBA(0.000, 1.000, 0.000", "(1024.0, 1237.0, 0.0) RGBA(0.000, 0.500, 0.000", "(1024.0, 1236.0, 2.0) RGBA(0.000, 0.000, 1.000",
+			"(1024.0, 1236.0, 1.0) RGBA(0.000, 0.000, 0.500", "(1026.0, 1236.0, 0.0) RGBA(1.000, 0.000, 0.000", "(1025.0, 1236.0, 0.0) RGBA(0.500, 0.000, 0.000" })
+			Assert.Contains("gizmo (1024.0, 1236.0, 0.0) " + _g, _start);
 		string _placed = Game.After(_out, "screen", 3);
 		Assert.DoesNotContain("object Dust ", _placed);
 		Assert.Contains("object Draggable1 300 400 ", _placed);

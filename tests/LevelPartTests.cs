@@ -65,11 +65,11 @@ public class LevelPartTests
 	[Fact]
 	public void ThePlatformGoesAHundredPixelsEachWayAndTurnsBackWhenHit()
 	{
-		string _out = Game.Run(Game.ToLevel(6) + "wait 0.06\nscreen\nwait 0.16\nscreen\nhit Platform Snail 1\nwait 0.02\nscreen\n", Game.Progress(5));
-		// a pixel a physics step, ten a frame: to the right from 512, back from 612, then right again after the hit
-		Assert.InRange(X(_out, 1, "Platform"), 560, 566);
-		Assert.InRange(X(_out, 2, "Platform"), 579, 585);
-		Assert.InRange(X(_out, 3, "Platform") - X(_out, 2, "Platform"), 18, 22);
+		string _out = Game.Run(Game.ToLevel(6) + "wait 0.06\nscreen\nwait 0.36\nscreen\nhit Platform Snail 1\nwait 0.02\nscreen\n", Game.Progress(5));
+		// a world unit (half a pixel) a physics step, ten a frame: to the right from 512, back from 612, then right again after the hit
+		Assert.InRange(X(_out, 1, "Platform"), 534, 540);
+		Assert.InRange(X(_out, 2, "Platform"), 594, 600);
+		Assert.InRange(X(_out, 3, "Platform") - X(_out, 2, "Platform"), 8, 12);
 	}
 
 	[Fact]
@@ -90,14 +90,14 @@ public class LevelPartTests
 	[Fact]
 	public void TheStormCloudRainsOnceAllIsPlacedAndResetsTheLevelWhenItLeavesTheScreen()
 	{
-		// the level's stones end it before the cloud (300 px/s after 0.4 s) could cross 1024 px, so it is moved near the edge
+		// the level's stones end it before the cloud (150 px/s after 0.4 s) could cross 1024 px, so it is moved near the edge
 		string _out = Game.Run(Game.ToLevel(3) + Game.PlaceFirst + "\nwait 1\nscreen\n" + Game.PlaceSecond + "\nwait 0.1\nscreen\nwait 0.7\nscreen\n"
-			+ "move StormCloud 1060 118\nwait 0.1\nscreen\nwait 0.2\nscreen\n", Game.Progress(2));
+			+ "move StormCloud 1090 118\nwait 0.1\nscreen\nwait 0.2\nscreen\n", Game.Progress(2));
 		Assert.DoesNotContain("object DeadlyObject Drop", Game.After(_out, "screen"));
 		Assert.Contains("object DeadlyObjectDrop0 60 ", Game.After(_out, "screen", 2));
 		Assert.DoesNotContain("Drop 0(Clone)", Game.After(_out, "screen", 2));
 		string _raining = Game.After(_out, "screen", 3);
-		Assert.InRange(X(_out, 3, "StormCloud"), 150, 250);
+		Assert.InRange(X(_out, 3, "StormCloud"), 140, 190);
 		Assert.Contains("object DeadlyObjectDrop2(Clone) ", _raining);
 		Assert.DoesNotContain("Reset Storm Cloud", Game.After(_out, "wait 0.1", 2));
 		Assert.Contains("Reset Storm Cloud", Game.After(_out, "wait 0.2"));
