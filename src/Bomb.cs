@@ -60,10 +60,10 @@ public class Bomb : MonoBehaviour {
 	private bool _exploded = false;
 
 	/// <summary>
-	/// Shared by all bombs: each Start increments it and uses the result as that bomb's layer, so
-	/// the first bomb gets layer 8 and the next gets 9.
+	/// Each bomb's own: its Start increments it and uses the result as the bomb's layer, so every
+	/// bomb gets layer 8, clear of the fragments' layer 9 and the ignored layers 10 and 11.
 	/// </summary>
-	private static int _bombID = 7;
+	private int _bombID = 7;
 	private static int _explID = 0;
 
 	private bool _prepareForExplosion = false;
@@ -118,6 +118,7 @@ public class Bomb : MonoBehaviour {
 
 		_explosionAnim.Play();
 
+		DestroyExplosion();
 		LoadExplosion();
 
 		_explosion.transform.position = _bombObject.transform.position;

@@ -65,7 +65,7 @@ public class InstantiateDeadlyObjects : MonoBehaviour {
 	
 	private void ResetInstancePosition(int _id) {
 		GameObject instance = _instantiatedObjects[_id];
-		Vector3 randomVec = Random.onUnitSphere;
+		Vector3 randomVec = _id > 0 ? Random.onUnitSphere : Vector3.zero; // first is always presented and cannot be changed
 		instance.transform.position = _initPos + new Vector3(_id * _distanceBetweenObjects,
 			Mathf.Abs(randomVec.y * _randomDistance), 0);
 		instance.transform.rotation = Quaternion.Euler(new Vector3(0, 0, randomVec.z) * _randomDistance);

@@ -64,6 +64,8 @@ public class SiphonBottle : MonoBehaviour
 
 	public void Explode()
 	{
+		if(_waitForExplosion || _explode || _exploded) return;
+
 		_waitForExplosion = true;
 
 		_gasLeak.particleSystem.Play();
@@ -74,8 +76,7 @@ public class SiphonBottle : MonoBehaviour
 	// when the bottle collides
 	void OnCollisionEnter(Collision _c)
 	{
-		// Only the force phase and the spent state are ignored. A head hit during the waiting
-		// phase calls Explode again.
+		// Ignored in the force phase and once spent; Explode also ignores a hit while waiting.
 		if(_explode || _exploded) return;
 
 		foreach(ContactPoint cp in _c.contacts)    // for each contact point, we need to find out if the peak of the bottle collides

@@ -381,8 +381,11 @@ public class Snail :MonoBehaviour
         }
         else if (!GameController.IsObjectAtScreen(_object) && GameController.GetStatus() != GameStatuses.Rescued)
         {
-            Debug.Log("Snail fallen off screen!");
-            PlayRandDeathSound();
+            if (GameController.GetStatus() != GameStatuses.OutOfScreen)
+            {
+                Debug.Log("Snail fallen off screen!");
+                PlayRandDeathSound();
+            }
             GameController.SetStatus(GameStatuses.OutOfScreen);
             Scene.ResetWithFadeInOut(); // restrart level
         }

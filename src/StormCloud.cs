@@ -30,6 +30,7 @@ public class StormCloud : MonoBehaviour
 		_stormCloud = GameObject.Find("StormCloud");
 		_initPos = _stormCloud.transform.position; // get initial pos
 
+		_drops.Clear(); // templates of an earlier scene's cloud are gone
 		// store all drops for fast instantiatiation while cloud is running
 		foreach(Transform t in _stormCloud.GetComponent<Transform>())
 		{

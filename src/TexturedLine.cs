@@ -100,10 +100,11 @@ public class TexturedLine
 		newVertices[0] = new Vector3(start.x, start.y, 0);
 		newVertices[1] = new Vector3(end.x, end.y, 0);
 			
-		// Width is added along x only, so the quad's thickness is horizontal whatever the line's
-		// direction.
-		newVertices[2] = new Vector3(start.x + _lineWidth, start.y, 0);
-		newVertices[3] = new Vector3(end.x + _lineWidth, end.y, 0);
+		// Width is added across the line's direction (along +x for a line going up), so the quad
+		// has the same thickness whatever the line's direction.
+		Vector3 side = new Vector3(end.y - start.y, start.x - end.x, 0).normalized * _lineWidth;
+		newVertices[2] = new Vector3(start.x + side.x, start.y + side.y, 0);
+		newVertices[3] = new Vector3(end.x + side.x, end.y + side.y, 0);
 		
 		Vector3 z = start - end;
 		

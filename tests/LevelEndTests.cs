@@ -86,6 +86,11 @@ public class LevelEndTests
 		Assert.Equal(new[] { 512, 518 }, Shown.Object(_fallen, "Snail"));
 		Assert.Equal(new[] { 150, 68 }, Shown.Object(_fallen, "Draggable1"));
 		Assert.Contains("\"_level1atts\":2", File.ReadAllText(_prefs));
+
+		// fallen while a restart's reset still holds the next one: said once, and the level restarts after
+		_out = Game.Run(Game.ToLevel1 + Game.HudRestart + "\nmove Snail 2000 300\nwait 0.2\nwait 0.5\nscreen\n");
+		Assert.Single(Regex.Matches(_out, "Snail fallen off screen!"));
+		Assert.Equal(new[] { 512, 518 }, Shown.Object(Game.After(_out, "screen"), "Snail"));
 	}
 
 	[Fact]

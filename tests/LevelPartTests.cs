@@ -49,17 +49,26 @@ public class LevelPartTests
 		Assert.Matches("object DraggableBomb 450 300 alpha 0\\.[345]", Game.After(_out, "screen", 5));
 		Assert.Contains("object DraggableBomb 450 300 alpha 0\n", Game.After(_out, "screen", 6));
 		Assert.Contains("? no enabled collider on DraggableBomb", Game.After(_out, "hit DraggableBomb DeadlyStone 1", 2));
+
+		// the bomb of the level loaded again collides with the stones as the first did
+		_out = Game.Run(Game.ToLevel(4) + Game.HudMenu + "\nwait 1.3\nclick 584 198\nwait 0.02\n" + Game.PlaceBoth + "drag 150 68 450 300\nhit DraggableBomb DeadlyStone 1\nwait 0.6\nscreen\n",
+			Game.Progress(3));
+		Assert.DoesNotContain("ignore each other", _out);
+		Assert.Contains("sound sounds/explosion", Game.After(_out, "screen"));
 	}
 
 	[Fact]
 	public void TheSiphonBottleTouchedOnItsHeadHissesThenPushesItselfAfterAboutThreeTenthsOfASecond()
 	{
-		string _out = Game.Run(Game.ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 0.26\nscreen\nwait 0.1\nscreen\nwait 0.5\nscreen\n", Game.Progress(4));
+		string _out = Game.Run(Game.ToLevel(5) + "wait 1\nscreen\ntouch Head Snail\nscreen\nwait 0.26\nscreen\nwait 0.1\nscreen\nwait 0.5\nscreen\n"
+			+ "wait 1\ntouch Head Snail\nwait 0.1\nscreen\n", Game.Progress(4));
 		Assert.Equal(800, X(_out, 1, "SiphonBottle"));
 		Assert.Contains("sound sounds/siphon", Game.After(_out, "screen", 2));
 		Assert.Equal(800, X(_out, 3, "SiphonBottle"));
 		Assert.InRange(X(_out, 4, "SiphonBottle"), 700, 799);
 		Assert.True(X(_out, 5, "SiphonBottle") < X(_out, 4, "SiphonBottle") - 100);
+		// touched again once it has exploded, it stays spent
+		Assert.DoesNotContain("sound sounds/siphon", Game.After(_out, "screen", 6));
 	}
 
 	[Fact]
@@ -105,5 +114,10 @@ public class LevelPartTests
 		Assert.Contains("object StormCloud 100 118 ", _reset);
 		Assert.Contains("object Draggable1 150 68 ", _reset);
 		Assert.DoesNotContain("object DeadlyObject Drop", _reset);
+
+		// the cloud of the level loaded again rains its own drops
+		_out = Game.Run(Game.ToLevel(3) + Game.HudMenu + "\nwait 1.3\nclick 503 198\nwait 0.02\n" + Game.PlaceBoth + "wait 0.8\nscreen\n", Game.Progress(2));
+		Assert.DoesNotContain("Exception", _out);
+		Assert.Contains("object DeadlyObjectDrop2(Clone) ", Game.After(_out, "screen"));
 	}
 }

@@ -15,6 +15,7 @@ public class PlacingTests
 			Assert.Null(Shown.Object(_start, "Draggable2"));
 			Assert.Null(Shown.Object(_start, "BarObject 0"));
 			Assert.NotNull(Shown.Object(_start, "BarObject 1"));
+			Assert.Contains("object DeadlyStone 300 68 alpha 1\n", _start);
 		}
 		// dropped above the ObjectLimit line it went back, and nothing was placed
 		Assert.DoesNotContain("ShowBubble", Game.After(_out, "drag 150 68 300 100"));

@@ -308,9 +308,12 @@ namespace UnityEngine
 		}
 
 		// Copies a whole hierarchy with its components: engine components whole, the game's scripts
-		// by their public fields; references inside the hierarchy point at the copies.
+		// by their public fields; references inside the hierarchy point at the copies. A destroyed
+		// original is null to the game, as in Unity.
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
+			if (original == null)
+				throw new ArgumentException("The Object you want to instantiate is null.");
 			Component _component = original as Component;
 			GameObject _source = _component != null ? _component.gameObject : (GameObject)original;
 			Dictionary<Object, Object> _map = new Dictionary<Object, Object>();
