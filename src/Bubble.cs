@@ -298,14 +298,14 @@ public class Bubble : MonoBehaviour
 		bool _canShow;
 		
 		// Relevance 0 never shows and 100 always does. Otherwise an integer from 1 to 99 is drawn
-		// and the message shows only if the draw is greater; with 50, draws 51 to 99 show it, 49
+		// and the message shows only if the draw is not greater; with 50, draws 1 to 50 show it, 50
 		// out of 99.
 		if (_r == 0)
 			_canShow = false;
 		else if (_r == 100)
 			_canShow = true;
 		else
-			_canShow= UnityEngine.Random.Range(1, 100) > _r;
+			_canShow= UnityEngine.Random.Range(1, 100) <= _r;
 		
 		if (!_canShow)
 			return;
@@ -334,7 +334,7 @@ public class Bubble : MonoBehaviour
 		else if (_r == 100)
 			_canShow = true;
 		else
-			_canShow= UnityEngine.Random.Range(1, 100) > _r;
+			_canShow= UnityEngine.Random.Range(1, 100) <= _r;
 		
 		if (!_canShow)
 			return;
@@ -367,6 +367,7 @@ public class Bubble : MonoBehaviour
 		// fade-out path, which ends by deactivating it.
 		_bubbleObject[_activeBubbleId]._bubbleObject.SetActive(false);
 		_oldActiveBubbleId = _activeBubbleId;
+		_blendOutOldBubble = false;
 		
 		_activeBubbleId = _id;
 		
@@ -379,6 +380,7 @@ public class Bubble : MonoBehaviour
 		
 		_setBubble = true;
 		_fadeIn = true;
+		_fadeTimer = 0.0f;
 	}
 	
 	void Update() 

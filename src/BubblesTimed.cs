@@ -46,6 +46,7 @@ public class BubblesTimed : MonoBehaviour
 	private static List<BubbleTimed> _sorted = new List<BubbleTimed>();	
 	void Start()
 	{				
+		_bubbles.Clear(); // the lines of an earlier scene's component
 		_bubbles.Add(new BubbleTimed("timedBubble0", BubbleTypes.Speech, 9, 2.5f, 1.0f, 50));
 		_bubbles.Add(new BubbleTimed("timedBubble4", BubbleTypes.Speech, 9, 2.5f, 1.0f, 50));
 		_bubbles.Add(new BubbleTimed("timedBubble5", BubbleTypes.Speech, 9, 2.5f, 1.0f, 50));

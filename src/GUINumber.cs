@@ -68,13 +68,13 @@ public class GUINumber {
 
     public void Resize()
     {
-        _digitSize = _size.x / _NUM_DIGITS;
+        _digitSize = _unscaledSize.x / _NUM_DIGITS;
 
         _scale = new Vector2(Screen.width / GUISprite.GetGUIWidth(), Screen.height / GUISprite.GetGUIHeight());
         _size = new Vector2(_digitSize * _scale.x, _unscaledSize.y * _scale.y);
 
 
-        _position = new Vector2(_unscaledPosition.x * _scale.x - _unscaledSize.x * _length / 2, _unscaledPosition.y * _scale.y);
+        _position = new Vector2(_unscaledPosition.x * _scale.x - _size.x * _length / 2, _unscaledPosition.y * _scale.y);
     }
     
     public void Draw( float _alpha = 1.0f )

@@ -51,7 +51,7 @@ class GUIRectButton : GUISprite
     /// </summary>
     public override void OnHover()
     {
-        _uv = new Rect(0.0f, (_flipped) ? 0.0f : 0.5f, 1.0f, (_doubleButton) ? 0.5f : 1.0f);
+        _uv = new Rect(0.0f, (_doubleButton && !_flipped) ? 0.5f : 0.0f, 1.0f, (_doubleButton) ? 0.5f : 1.0f);
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ class GUIRectButton : GUISprite
     /// </summary>
     public override void OnHoverOut()
     {
-        _uv = new Rect(0.0f, (_flipped) ? 0.5f : 0.0f, 1.0f, (_doubleButton) ? 0.5f : 1.0f);
+        _uv = new Rect(0.0f, (_doubleButton && _flipped) ? 0.5f : 0.0f, 1.0f, (_doubleButton) ? 0.5f : 1.0f);
     }
 
     /// <summary>

@@ -90,6 +90,11 @@ public class GUIScaledText
     {
         this._text = _text;
         _size = _style.CalcSize(new GUIContent(_text));
+
+        // A centred label whose text is centred stays centred on its point; left-anchored text
+        // (UpperLeft) keeps its left edge.
+        if (_center && _style.alignment != TextAnchor.UpperLeft)
+            Resize();
     }
 
     public void SetPosition(Vector3 _position)

@@ -114,7 +114,7 @@ public class GUISprite {
         _unscaledSize = _size;
         
         this._texture = _texture;
-        Vector2 _scale = new Vector2(Screen.width / (_GUI_WIDTH), Screen.height / (_GUI_HEIGHT));
+        _scale = new Vector2(Screen.width / (_GUI_WIDTH), Screen.height / (_GUI_HEIGHT));
 
         this._position = new Vector2(_position.x * (_scale.x), _position.y * (_scale.y));
         this._size = new Vector2(_size.x * (_scale.x), _size.y * (_scale.y));
@@ -193,9 +193,10 @@ public class GUISprite {
         // down from the top, so y is flipped.
         Vector2 _mousePos = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); //convert to guimouse pos
 
-        // The tested rectangle always spans _position − _size to _position, whatever _centerPivot
-        // is, and points on the edges count as inside.
-        if (_mousePos.x >= _position.x - _size.x && _mousePos.x <= _position.x && _mousePos.y >= _position.y - _size.y && _mousePos.y <= _position.y) { //inside sprite rect
+        // The tested rectangle is the drawn one, _position − _size to _position with _centerPivot and
+        // _position to _position + _size without, and points on the edges count as inside.
+        Vector2 _end = _centerPivot ? _position : _position + _size;
+        if (_mousePos.x >= _end.x - _size.x && _mousePos.x <= _end.x && _mousePos.y >= _end.y - _size.y && _mousePos.y <= _end.y) { //inside sprite rect
             return true;
         }
         return false;

@@ -543,6 +543,8 @@ public class GameMenu : MonoBehaviour
 	{
 		if (_hasHours && _hasStars) 
 		{
+			_hourGlassStar.SetPositionX(_hoursX);
+			_starsStar.SetPositionX(_starX);
 			return;
 		}
 
@@ -552,7 +554,7 @@ public class GameMenu : MonoBehaviour
 			_starsStar.SetPositionX(_hoursX);
 		}
 
-		if ((_hasHours && _hasStars) || (_hasHours && !_hasStars)) 
+		if ((_hasHours && _hasStars) || !_hasStars) 
 		{
 			_hourGlassStar.SetPositionX(_hoursX);
 			_starsStar.SetPositionX(_starX);
@@ -1031,6 +1033,7 @@ public class GameMenu : MonoBehaviour
 				
 				if (_egPlayButton.Clicked())
 				{
+					_egPlayButton.Resize(); // back to its place in the end dialog
 					ShowMainMenu();
 					_waitForActivate = true;
 				}

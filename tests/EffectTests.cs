@@ -8,8 +8,9 @@ public class EffectTests
 	[Fact]
 	public void TheFirstObjectLineShowsInAnIdeaBubbleWithItsSoundWhichTheNextMenuStops()
 	{
-		// level 1 has no timed lines (they start 0.5 s in)
-		string _out = Game.Run(Game.ToLevel1 + "wait 0.7\n" + Game.PlaceFirst + "\nscreen\n" + Game.HudHelp + "\nscreen\n");
+		// level 1 has no timed lines (they start 0.5 s in); the line's chance is 50 in 99, and on the
+		// stand-in's seeded draws it shows after a restart
+		string _out = Game.Run(Game.ToLevel1 + Game.HudRestart + "\nwait 0.7\n" + Game.PlaceFirst + "\nscreen\n" + Game.HudHelp + "\nscreen\n");
 		Assert.DoesNotContain("show BubbleTimed", _out);
 		Assert.Contains("ShowBubble - What is that thing?", Game.After(_out, Game.PlaceFirst));
 		string _bubble = Game.After(_out, "screen");
@@ -18,14 +19,16 @@ public class EffectTests
 		Assert.DoesNotContain("\nsound ", Game.After(_out, "screen", 2));
 	}
 
+	// level 20's two speech lines always pass their roll (relevance 100)
 	[Fact]
 	public void TheLevelsTimedLineShowsInASpeechBubbleHalfASecondIn()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 422 198\nwait 0.45\nscreen\nwait 0.1\nscreen\n", Game.Progress(1));
-		Assert.DoesNotContain("BubbleTimed", Game.After(_out, "wait 0.45"));
-		Assert.Contains("show BubbleTimed - Help me get home.", Game.After(_out, "wait 0.1"));
+		string _out = Game.Run(Game.ToLevel(20) + "wait 0.43\nscreen\nwait 0.1\nscreen\n", Game.Progress(19));
+		Assert.DoesNotContain("BubbleTimed", Game.After(_out, "wait 0.43"));
+		string _line = Regex.Match(Game.After(_out, "wait 0.1"), "show BubbleTimed - (.+)").Groups[1].Value;
+		Assert.Contains(_line, new[] { "I could use a snack.", "Slow and steady, right?" });
 		Assert.DoesNotContain("Bubble(Clone)", Game.After(_out, "screen"));
-		Assert.Matches("object SpeechBubble\\(Clone\\) .*\nobject Text .* \"Help me get home.\"", Game.After(_out, "screen", 2));
+		Assert.Matches("object SpeechBubble\\(Clone\\) .*\nobject Text .* \"" + Regex.Escape(_line) + "\"", Game.After(_out, "screen", 2));
 	}
 
 	// x y w h of the first draw of the texture

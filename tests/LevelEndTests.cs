@@ -54,13 +54,16 @@ public class LevelEndTests
 	[Fact]
 	public void AfterTheLastLevelTheCreditsShowAndTheirPlayButtonGoesToTheMainMenu()
 	{
-		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\n" + Game.PlaceBoth + "wait 2.5\nscreen\nresize 1280 960\nclick 802 602\nscreen\n", Game.Progress(23));
+		string _out = Game.Run(Game.ToLevelSelect + "click 746 643\nwait 1\nscreen\n" + Game.PlaceBoth + "wait 2.5\nscreen\nresize 1280 960\nclick 802 602\nscreen\n", Game.Progress(23));
 		Assert.Contains("switch to level 24", _out);
-		string _credits = Game.After(_out, "screen");
+		// the HUD's level label, centred on 512 for its longer number
+		Match _label = Regex.Match(Game.After(_out, "screen"), "gui \"Level 24\" (\\d+) \\d+ (\\d+) ");
+		Assert.InRange(int.Parse(_label.Groups[1].Value) + int.Parse(_label.Groups[2].Value) / 2, 511, 513);
+		string _credits = Game.After(_out, "screen", 2);
 		Assert.Contains("gui \"You finished the game!\"", _credits);
 		Assert.Contains("gui sprites/end_dialog/play ", _credits);
 		Assert.DoesNotContain("done!", _credits);
-		string _menu = Game.After(_out, "screen", 2);
+		string _menu = Game.After(_out, "screen", 3);
 		Assert.Contains("gui sprites/main_menu/play ", _menu);
 		Assert.DoesNotContain("You finished the game!", _menu);
 	}

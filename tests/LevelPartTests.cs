@@ -84,7 +84,8 @@ public class LevelPartTests
 	[Fact]
 	public void HitFoodSpreadsItsSmellAndPullsTheSnailWhoSaysSo()
 	{
-		string _out = Game.Run(Game.ToLevel(7) + "wait 1\nscreen\nhit Food DeadlyStone 0\nwait 0.1\nscreen\nwait 0.3\nscreen\n", Game.Progress(6));
+		// the line's chance is 50 in 99; on the stand-in's seeded draws it shows after this restart
+		string _out = Game.Run(Game.ToLevel(7) + "wait 0.5\n" + Game.HudRestart + "\nwait 0.5\nscreen\nhit Food DeadlyStone 0\nwait 0.1\nscreen\nwait 0.3\nscreen\n", Game.Progress(6));
 		Assert.Equal(512, X(_out, 1, "Snail"));
 		Assert.Equal(700, X(_out, 1, "Smell0"));
 		Assert.Equal(700, X(_out, 1, "Smell1"));
