@@ -84,7 +84,7 @@ public class Ad : MonoBehaviour {
 		WWW _www = new WWW(NetworkConfig.GetConfigURL() + Application.systemLanguage);
 		yield return _www;
 
-		if (_www != null)
+		if (_www != null && _www.error == null)
 		{
 			_config = _www.text;
 			ParseData();
@@ -162,7 +162,7 @@ public class Ad : MonoBehaviour {
 		}
 		else
 		{
-			_show = Random.Range(1,10) <= _rand;
+			_show = Random.Range(1,11) <= _rand;
 		}
 	}
 

@@ -38,7 +38,7 @@ public class NetworkConfig : MonoBehaviour {
 						if (keyValuePair.Success) {
 							key = keyValuePair.Groups["name"].Value;
 							value = keyValuePair.Groups["value"].Value;
-							_dictionary.Add(key, value);
+							_dictionary[key] = value;
 						}
 					}
 				}

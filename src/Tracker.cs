@@ -18,6 +18,7 @@ public class Tracker: MonoBehaviour
     WWW _www;
     float _timer;
     int _id;
+    bool _sending; // a CheckConnection is running
 
     void Awake()
     {
@@ -44,8 +45,14 @@ public class Tracker: MonoBehaviour
 
     IEnumerator CheckConnection()
     {
-        if (_queue.Count > 0)
+        if (_queue.Count > 0 && !_sending)
         {
+            _sending = true;
+
+            // A failed connection check is asked again, so a device that was offline can send later.
+            if (_www.error != null)
+                _www = new WWW(_host);
+
             yield return _www;
 
             if (_www != null)
@@ -62,6 +69,7 @@ public class Tracker: MonoBehaviour
                     _object.AddField("maxlevel", _maxLevel);
 
                     JSONObject _data = new JSONObject(JSONObject.Type.OBJECT);
+                    int _sent = _queue.Count;
 
                     foreach (TrackInfo _track in _queue)
                     {
@@ -78,7 +86,7 @@ public class Tracker: MonoBehaviour
 
                         if (_trackerRequest.error == null)
                         {
-                            _queue.Clear();
+                            _queue.RemoveRange(0, _sent); // records queued meanwhile wait for the next send
                             Debug.Log("Track info sent!");
                         }
                         else { Debug.Log("Error, cannot sent track, connection refused"); }
@@ -86,6 +94,8 @@ public class Tracker: MonoBehaviour
                 }
                 else { Debug.Log("Connection not available"); }
             }
+
+            _sending = false;
         }
     }
 

@@ -1,8 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 // The config, the trailer and the ads from the server stand-in, and the stats and analytics sent to it.
@@ -54,6 +58,21 @@ public class NetworkTests
 			string _hud = Game.After(_out, "screen", 2);
 			Assert.Contains("gui \"Level 1\"", _hud);
 			Assert.DoesNotContain("config.example", _hud);
+		}
+	}
+
+	[Fact]
+	public void ARepeatedConfigKeyTakesItsLastValue()
+	{
+		string _config = Path.GetTempFileName();
+		File.WriteAllText(_config, string.Join("\n", "\"ignoreWebs\":\"http://blocked-portal.example\"", "\"ads_preupload\":\"http://config.example/img/trailer.png\"", "\"ads_preupload_url\":\"http://more-games.example/old\"",
+			"\"ads_preupload_url\":\"http://more-games.example/trailer\"", ""));
+		using (Game.Server _server = new Game.Server(_config))
+		{
+			string _out = Game.Run("wait 1\nscreen\n", proxy: _server.Proxy);
+			Assert.DoesNotContain("Exception", _out);
+			Assert.Contains("http://more-games.example/trailer - http://config.example/img/trailer.png", _out);
+			Assert.Contains(Trailer, Game.After(_out, "screen"));
 		}
 	}
 
@@ -124,5 +143,55 @@ public class NetworkTests
 		Assert.DoesNotContain("Error, invalid trailer URLs!", _out);
 		Assert.Contains("Connection not available", Game.After(_out, "wait 2.5"));
 		Assert.DoesNotContain("Track info sent!", _out);
+	}
+
+	// A proxy that answers the first connection check with 502 Bad Gateway, as for a host that
+	// cannot be reached, and every other request with an empty 200.
+	private sealed class OfflineAtFirst : IDisposable
+	{
+		private TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+		private int _checks;
+
+		public string Proxy { get; private set; }
+
+		public OfflineAtFirst()
+		{
+			_listener.Start();
+			Proxy = "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port;
+			Task.Run(() =>
+			{
+				try
+				{
+					while (true)
+						Answer(_listener.AcceptTcpClient());
+				}
+				catch (SocketException) { }
+			});
+		}
+
+		private void Answer(TcpClient _client)
+		{
+			using (_client)
+			using (NetworkStream _stream = _client.GetStream())
+			{
+				StreamReader _reader = new StreamReader(_stream);
+				string _request = _reader.ReadLine() ?? "";
+				while (!string.IsNullOrEmpty(_reader.ReadLine())) { }
+				bool _offline = _request.Contains("saveStats.php ") && Interlocked.Increment(ref _checks) == 1;
+				_stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + (_offline ? "502 Bad Gateway" : "200 OK") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+			}
+		}
+
+		public void Dispose() { _listener.Stop(); }
+	}
+
+	[Fact]
+	public void RecordsQueuedWhileOfflineAtTheStartAreSentOnceTheConnectionIsBack()
+	{
+		using (OfflineAtFirst _proxy = new OfflineAtFirst())
+		{
+			string _out = Game.Run(Game.ToLevel1 + Game.PlaceBoth + "wait 2.5\n", proxy: _proxy.Proxy);
+			Assert.Contains("Track info sent!", Game.After(_out, "wait 2.5"));
+		}
 	}
 }
