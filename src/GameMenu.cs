@@ -97,7 +97,7 @@ public class GameMenu : MonoBehaviour
     // menu init
     private void InitMainMenu()
     {
-		_trailer = (Trailer)gameObject.AddComponent(typeof(Trailer));
+		_trailer = gameObject.AddComponent<Trailer>();
 
 		// menu background
 		_mMenuBG = new GUISprite (new Vector2 (GUISprite.GetGUIWidth(),
@@ -386,13 +386,13 @@ public class GameMenu : MonoBehaviour
 
 	private void InitAds()
 	{
-		_smallAd = (Ad)gameObject.AddComponent(typeof(Ad));
+		_smallAd = gameObject.AddComponent<Ad>();
 		_smallAd.LoadAd("ads_min", new Vector2(GUISprite.GetGUIWidth() / 2, GUISprite.GetGUIHeight() - 400));
 
-		_smallAdInHUD = (Ad)gameObject.AddComponent(typeof(Ad));
+		_smallAdInHUD = gameObject.AddComponent<Ad>();
 		_smallAdInHUD.LoadAd("ads_min", new Vector2(GUISprite.GetGUIWidth() / 2 - 70, GUISprite.GetGUIHeight() - 150 ));
 
-		_bigAd = (Ad)gameObject.AddComponent(typeof(Ad));
+		_bigAd = gameObject.AddComponent<Ad>();
 		_bigAd.LoadAd("ads_normal", new Vector2(GUISprite.GetGUIWidth() / 2, GUISprite.GetGUIHeight() - 300));
 	}
 
@@ -1092,7 +1092,7 @@ public class GameMenu : MonoBehaviour
 	// reload the menus when the screen is resized
 	private void OnGUI()
 	{
-		Vector2 _screenSize = new Vector2 ((float)Screen.width, (float)Screen.height);
+		Vector2 _screenSize = new Vector2 (Screen.width, Screen.height);
 		if (_initScreenSize != _screenSize)
 		{
 			_initScreenSize = _screenSize;

@@ -12,8 +12,8 @@ public class SiphonBottleCollision : MonoBehaviour
 
 	void OnTriggerEnter()
 	{
-		Debug.Log(""+transform.parent.name);
-		SiphonBottle b = ((Transform) transform.parent).GetComponent<SiphonBottle>();
+		Debug.Log(transform.parent.name);
+		SiphonBottle b = transform.parent.GetComponent<SiphonBottle>();
 		if(b != null)
 			b.Explode();
 	}

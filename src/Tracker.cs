@@ -65,7 +65,7 @@ public class Tracker: MonoBehaviour
                     _object.AddField("userhash", _deviceID);
                     _object.AddField("os", SystemInfo.operatingSystem);
                     _object.AddField("buildType", "webunity");
-                    _object.AddField("devicetype", SystemInfo.deviceModel.ToString());
+                    _object.AddField("devicetype", SystemInfo.deviceModel);
                     _object.AddField("maxlevel", _maxLevel);
 
                     JSONObject _data = new JSONObject(JSONObject.Type.OBJECT);
