@@ -253,7 +253,7 @@ public class Bomb : MonoBehaviour {
 			}
 			else
 			{
-				_explodeTimer += Time.deltaTime * 1f;
+				_explodeTimer += Time.deltaTime;
 			}
 
 			// Alpha follows 1 minus the timer, so 0.25 s into the burst the sprite is at 0.75

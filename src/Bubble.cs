@@ -276,7 +276,7 @@ public class Bubble : MonoBehaviour
 			{
 				// _fadeTimer rises by FPS.deltaTime and is used directly as alpha until it reaches
 				// 1.
-				_fadeTimer += FPS.deltaTime * 1f;
+				_fadeTimer += FPS.deltaTime;
 			}
 			else 
 			{
@@ -454,7 +454,7 @@ public class Bubble : MonoBehaviour
 			// bubble is deactivated and the flag is cleared.
 			if(_oldFadeTimer > 0.0f)
 			{
-				_oldFadeTimer-= FPS.deltaTime * 1f;
+				_oldFadeTimer-= FPS.deltaTime;
 				
 				BlendBubble(_oldActiveBubbleId, _oldFadeTimer);
 			}

@@ -107,11 +107,9 @@ public class Food : MonoBehaviour
                         }
 
                         
-                        float _dMul = 1.0f;
-                        
                         Vector3 _force = _center1 - _center2;
                         _force.Normalize();
-                        _force *= (_foodForce*_dMul);
+                        _force *= _foodForce;
 
                         _snail.rigidbody.AddForce(_force * Time.fixedDeltaTime);
                         if (!_bubbleShown)

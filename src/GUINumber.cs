@@ -106,7 +106,6 @@ public class GUINumber {
         // entries.
         if (_length >= _uv.Length)
         {
-            _uv = null;
             _uv = new Rect[_length];
         }
 

@@ -302,9 +302,7 @@ public class GameController : MonoBehaviour {
 		if (_objectLimit == null)
 			return new Vector2(0, 0);
 		
-		Vector3 worldPos = new Vector3(_objectLimit.transform.position.x, _objectLimit.transform.position.y,
-			_objectLimit.transform.position.z);
-		Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(_objectLimit.transform.position);
 		return new Vector2(Screen.width, screenPos.y);
 	}
 	
@@ -322,7 +320,6 @@ public class GameController : MonoBehaviour {
 	
 	// this rect limits draggable object from HUD area
 	public static bool IsInDraggableArea() {
-		Vector2 objectLimit = GetDraggableObjectLimit();
 		Vector2 mousePosition = new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y));
 		return mousePosition.x >= 0 && mousePosition.x <= Screen.width &&
 			mousePosition.y >= 0 && mousePosition.y <= Screen.height - 200 * GUISprite.GetScale().y;

@@ -110,11 +110,9 @@ public class GameMenu : MonoBehaviour
 		// game title text
 		_mmTitle = new GUISprite (new Vector2 (GUISprite.GetGUIWidth()/2, GUISprite.GetGUIHeight()/2 - (IsIphone5() ? 330 : 360)), Localization.GetValue ("mmTitle"), false, false, true, true);
 
-		float yoff = 0;
-
 		// play button
 		_mmPlayButton = new GUIRectButton (new Vector2 (GUISprite.GetGUIWidth()/2 + 310,
-			GUISprite.GetGUIHeight()/2 + 125 + yoff),
+			GUISprite.GetGUIHeight()/2 + 125),
 			new Vector2(572, 284),
 			Localization.GetValue ("mmPlayButton"),
 			true,
@@ -123,7 +121,7 @@ public class GameMenu : MonoBehaviour
 
 		// more games button
 		_mmMoreGamesButton = new GUIRectButton (new Vector2 (GUISprite.GetGUIWidth()/2 + 310,
-			GUISprite.GetGUIHeight()/2 + 300 + yoff),
+			GUISprite.GetGUIHeight()/2 + 300),
 			new Vector2(572, 284),
 			Localization.GetValue ("mmMoreGamesButton"),
 			true,
@@ -989,8 +987,7 @@ public class GameMenu : MonoBehaviour
 			_hHelpTutor.Draw();
 			_hHelpClose.Draw();
 		
-			bool _space = false;
-			if (_hHelpClose.Clicked() || _space)
+			if (_hHelpClose.Clicked())
 			{
 				_fade.FadeOut();
 				_switchToHUD = true;

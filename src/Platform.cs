@@ -151,8 +151,6 @@ public class Platform : MonoBehaviour
 
 		_screenSpacePos = Camera.main.WorldToScreenPoint(new Vector3(_pos.x, _pos.y, -Camera.main.transform.position.z));
 
-		Vector3 ssp = Scene.GetScreenPosFromWorldPos((Vector2)_initPos);
-
 		// Distance mode bounces within _initPos ± _distance on each enabled axis. Example: start x
 		// 100 with distance 50 reverses at x ≥ 150 and at x ≤ 50. Reverse toggles, so when both
 		// axes are enabled each can flip the flag in the same step.

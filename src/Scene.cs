@@ -4,7 +4,6 @@
  * static, so the static helpers see what the last Scene instance stored. Reset handles a retry and
  * then blocks further retries until Update's timer runs out.
  */
-using System.Reflection;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
@@ -179,13 +178,8 @@ public class Scene : MonoBehaviour
 		Type unityComponent = typeof(Component);
 
 		foreach (var item in currentDomain.GetAssemblies()) {
-			Assembly foundAssembly = null;
-
-			if(ContainsNumbers(item.FullName))
-				foundAssembly = item;
-
-			if(foundAssembly != null) {
-				Type[] mainTypes = foundAssembly.GetExportedTypes();
+			if(ContainsNumbers(item.FullName)) {
+				Type[] mainTypes = item.GetExportedTypes();
 				for (int i = 0; i < mainTypes.Length; i ++) {
 					Type t = mainTypes[i];
 					// ToString gives the name with its namespace, so the argument must match that
@@ -249,13 +243,8 @@ public class Scene : MonoBehaviour
 		string[] types = {"Bomb", "Platform", "Snail", "StormCloud","InstantiateDeadlyObjects","DynamicObject","SiphonBottle","Star", "DeadlySun"};
 
 		foreach (var item in currentDomain.GetAssemblies()) {
-			Assembly foundAssembly = null;
-
-			if(ContainsNumbers(item.FullName))
-				foundAssembly = item;
-
-			if(foundAssembly != null) {
-				Type[] mainTypes = foundAssembly.GetExportedTypes();
+			if(ContainsNumbers(item.FullName)) {
+				Type[] mainTypes = item.GetExportedTypes();
 				for (int i = 0; i < mainTypes.Length; i ++) {
 					Type t = mainTypes[i];
 					if (unityComponent.IsAssignableFrom(t)) {
