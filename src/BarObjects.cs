@@ -6,14 +6,14 @@ public class BarObjects : MonoBehaviour {
 
 	void Start () 
 	{
-		DraggableObject[] o;
-		DraggableObjects.GetDraggableObjects(out o);
+		DraggableObject[] _draggableObjects;
+		DraggableObjects.GetDraggableObjects(out _draggableObjects);
 		
 		//if no Dragable objects do not instatiate bar
-		if(o == null)
+		if(_draggableObjects == null)
 			return;
 		
-		if(o.Length < 1)
+		if(_draggableObjects.Length < 1)
 		{
 			Debug.Log("Error, must be one or more DraggableObjects!");
 			return;
@@ -27,7 +27,7 @@ public class BarObjects : MonoBehaviour {
 
 		float _offset = 20f;
 
-		foreach(DraggableObject _obj in o)
+		foreach(DraggableObject _obj in _draggableObjects)
 		{
 			float _height = _obj._bounds.height;
 			if(_height > _maxHeight)
@@ -38,15 +38,15 @@ public class BarObjects : MonoBehaviour {
 		_maxHeight = (_maxHeight * 0.5f) + 5;
 		
 		//initialise _list of gameobjects
-		_list = new GameObject[o.Length];
+		_list = new GameObject[_draggableObjects.Length];
 		
 		//initialise pivot game object
 		GameObject _barObjects = new GameObject("BarObjects Pivot");
 
-		for(int i = 0; i < o.Length; i++)
+		for(int i = 0; i < _draggableObjects.Length; i++)
 		{
 			//initialize object
-			GameObject _object = Instantiate(o[i]._object, Vector3.zero, o[i]._object.transform.rotation) as GameObject;
+			GameObject _object = Instantiate(_draggableObjects[i]._object, Vector3.zero, _draggableObjects[i]._object.transform.rotation) as GameObject;
 			
 			var _components = _object.GetComponents<Component>();
 			foreach(var _comp in _components)

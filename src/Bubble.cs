@@ -76,10 +76,10 @@ public class BubbleObject
 	{
 	    // Splits on spaces and adds words greedily while the line stays within lineLength; a
 	    // single word longer than the limit still gets its own line.
-	    string[] Split = input.Split(" "[0]);
+	    string[] words = input.Split(" "[0]);
 	    string output = string.Empty;
 	    string currentLine = string.Empty;
-	    foreach (string s in Split)
+	    foreach (string s in words)
 	    {
 			string concat = currentLine + " " + s;
 		
@@ -215,9 +215,9 @@ public class Bubble : MonoBehaviour
 		if(_id>=_numObjects|| _id<0)
 			return;
 		
-		GameObject _buub = _bubbleObject[_id]._bubbleObject;
-		if(_buub!=null)
-			_buub.SetActive(false);
+		GameObject _bubble = _bubbleObject[_id]._bubbleObject;
+		if(_bubble!=null)
+			_bubble.SetActive(false);
 	}
 	
 	void SetText(int _id, string _text)
@@ -239,13 +239,13 @@ public class Bubble : MonoBehaviour
 		
 		Transform _trBub = _bubble.transform;
 		
-		Bounds _parentBounds = _bubble.renderer.bounds; 
+		Bounds _bubbleBounds = _bubble.renderer.bounds; 
 		
 		Vector2 _offset = _bubbleOffset[_id];
 		
 		// Position is the owner's position plus the bubble's own half size plus its per-type
 		// offset. Depth is -2 minus zIndex/100, so a bubble with zIndex 13 sits at -2.13.
-		Vector3 _posBub = _object.transform.position + new Vector3(_parentBounds.extents.x, _parentBounds.extents.y, 0.0f) + new Vector3(_offset.x, _offset.y, 0.0f);
+		Vector3 _posBub = _object.transform.position + new Vector3(_bubbleBounds.extents.x, _bubbleBounds.extents.y, 0.0f) + new Vector3(_offset.x, _offset.y, 0.0f);
 		_posBub.z = -2.0f + -(_bb._zIndex/100.0f);
 
 		_trBub.position = _posBub;

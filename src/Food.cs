@@ -83,19 +83,19 @@ public class Food : MonoBehaviour
                     continue;
 
                 
-                Bounds _bounds1 = _snail.renderer.bounds;
-                _bounds1.center = new Vector3(_bounds1.center.x, _bounds1.center.y, 0.0f);
+                Bounds _snailBounds = _snail.renderer.bounds;
+                _snailBounds.center = new Vector3(_snailBounds.center.x, _snailBounds.center.y, 0.0f);
 
                 
-                Bounds _bounds2 = _smell_n.renderer.bounds;
-                _bounds2.center = new Vector3(_bounds2.center.x, _bounds2.center.y, 0.0f);
+                Bounds _smellBounds = _smell_n.renderer.bounds;
+                _smellBounds.center = new Vector3(_smellBounds.center.x, _smellBounds.center.y, 0.0f);
 
 
-                if (_bounds1.Intersects(_bounds2))
+                if (_snailBounds.Intersects(_smellBounds))
                 {
-                    Vector3 _center1 = _gameObject.renderer.bounds.center;
-                    Vector3 _center2 = _snail.renderer.bounds.center;
-                    float _snailDistance = Vector3.Distance(_center1, _center2);
+                    Vector3 _foodCenter = _gameObject.renderer.bounds.center;
+                    Vector3 _snailCenter = _snail.renderer.bounds.center;
+                    float _snailDistance = Vector3.Distance(_foodCenter, _snailCenter);
                     float _foodRadius = _smell_n.renderer.bounds.extents.magnitude / 2.0f;
 
                     if (_snailDistance > _foodRadius && _snail.rigidbody != null && GameController.GetStatus() != GameStatuses.Death)
@@ -107,7 +107,7 @@ public class Food : MonoBehaviour
                         }
 
                         
-                        Vector3 _force = _center1 - _center2;
+                        Vector3 _force = _foodCenter - _snailCenter;
                         _force.Normalize();
                         _force *= _foodForce;
 

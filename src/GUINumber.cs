@@ -43,11 +43,11 @@ public class GUINumber {
 
         for (int i = 0; i < _length; ++i)
         {
-            float _number2;
-            // A character that does not parse leaves _number2 at 0 and so picks the first cell.
-            float.TryParse(_stringNumber[i].ToString(), out _number2);
+            float _digit;
+            // A character that does not parse leaves _digit at 0 and so picks the first cell.
+            float.TryParse(_stringNumber[i].ToString(), out _digit);
             // Digit 7 maps to the cell starting at u = 0.7, 0.1 wide and covering the full height.
-            _uv[i] = new Rect( _number2 / _NUM_DIGITS, 0, 1.0f / _NUM_DIGITS, 1 );
+            _uv[i] = new Rect( _digit / _NUM_DIGITS, 0, 1.0f / _NUM_DIGITS, 1 );
         }
 
         // Scaling according to screen size
@@ -111,9 +111,9 @@ public class GUINumber {
 
         for (int i = 0; i < _length; ++i)
         {
-            float _number2;
-            float.TryParse(_stringNumber[i].ToString(), out _number2);
-            _uv[i] = new Rect(_number2 / _NUM_DIGITS, 0, 1.0f / _NUM_DIGITS, 1);
+            float _digit;
+            float.TryParse(_stringNumber[i].ToString(), out _digit);
+            _uv[i] = new Rect(_digit / _NUM_DIGITS, 0, 1.0f / _NUM_DIGITS, 1);
         }
 
         // Recentres with the _scale stored by the constructor or the last Resize.

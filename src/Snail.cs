@@ -363,9 +363,9 @@ public class Snail :MonoBehaviour
             {
                 _deadInside.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
                 _sprite.color = new Color(1, 1, 1, 0);
-                foreach (tk2dSprite _scurrent in _eyes)
+                foreach (tk2dSprite _eye in _eyes)
                 {
-                    _scurrent.color = new Color(1, 1, 1, 0);
+                    _eye.color = new Color(1, 1, 1, 0);
                 }
                 _deadAnim.SetAlpha(0.0f);
             }
@@ -373,9 +373,9 @@ public class Snail :MonoBehaviour
             {
                 _deadAnim.SetAlpha(_deadOutsideAlpha);
                 _sprite.color = new Color(1, 1, 1, _deadInsideAlpha);
-                foreach (tk2dSprite _scurrent in _eyes)
+                foreach (tk2dSprite _eye in _eyes)
                 {
-                    _scurrent.color = new Color(1, 1, 1, _deadInsideAlpha);
+                    _eye.color = new Color(1, 1, 1, _deadInsideAlpha);
                 }
             }
         }

@@ -40,7 +40,7 @@ public class Star : MonoBehaviour
 		UseCollision(false);
 
 		// Alpha 0 hides the star without disabling it; Reset sets the alpha back to 1.
-		BlendDraggableObject(_starSprite, 0);
+		BlendSprite(_starSprite, 0);
 
 		SoundManager.Play("id8");
 
@@ -96,8 +96,8 @@ public class Star : MonoBehaviour
 		}
 	}
 
-	// blend dragg object in reverse
-	private void BlendDraggableObject(tk2dSprite _s, float _a)
+	// set the sprite's alpha
+	private void BlendSprite(tk2dSprite _s, float _a)
 	{
 		_s.color = new Color(_s.color.r, _s.color.g, _s.color.b, _a);
 	}
@@ -125,7 +125,7 @@ public class Star : MonoBehaviour
 
 			UseCollision(true);
 
-			BlendDraggableObject(_starSprite, 1);
+			BlendSprite(_starSprite, 1);
 
 			// Parks the explosion far off screen; Explode moves it back onto the star. The whole
 			// reset is skipped when Start failed to find the explosion.

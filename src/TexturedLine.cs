@@ -106,22 +106,22 @@ public class TexturedLine
 		newVertices[2] = new Vector3(start.x + side.x, start.y + side.y, 0);
 		newVertices[3] = new Vector3(end.x + side.x, end.y + side.y, 0);
 		
-		Vector3 z = start - end;
+		Vector3 segment = start - end;
 		
-		float l = 1.0f;
+		float repeats = 1.0f;
 		
 		if(_repeated)
 		{
 			// One texture repeat per 30 units: a 90-unit line gets u from 0 to 3, plus the offset.
-			l = z.magnitude / 30;
+			repeats = segment.magnitude / 30;
 		}
 		
 		Vector2[] newUV = new Vector2[4];
 		
 		newUV[0] = new Vector2(0 + _texOffset, 0);
-		newUV[1] = new Vector2(l + _texOffset, 0);
+		newUV[1] = new Vector2(repeats + _texOffset, 0);
 		newUV[2] = new Vector2(0 + _texOffset, 1);
-		newUV[3] = new Vector2(l + _texOffset, 1);
+		newUV[3] = new Vector2(repeats + _texOffset, 1);
 		
 		int[] newTriangles = new int[6];
 			
